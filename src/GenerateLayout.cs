@@ -224,7 +224,7 @@ public class GenerateLayout : MonoBehaviour
         // Initialise Key Room
         // Key Room is randomly placed on generatedRooms with exit distance >= minimum distance it can be to the exit
         // and must access one unique room
-        int path = 0;
+        int paths = 0;
 
         ShuffleList(generatedRooms);
 
@@ -260,7 +260,7 @@ public class GenerateLayout : MonoBehaviour
                                 {
                                     if (layout[roomIndex[0], roomIndex[1]] > 0)
                                     {
-                                        path++;
+                                        paths++;
                                     }
                                     roomIndex[0] -= directions[k, 0];
                                     roomIndex[1] -= directions[k, 1];
@@ -273,7 +273,7 @@ public class GenerateLayout : MonoBehaviour
 
                             }
 
-                            if (path == 1)
+                            if (paths == 1)
                             {
                                 layout[roomIndex[0], roomIndex[1]] = 4;
                                 exitDistance[roomIndex[0], roomIndex[1]] = distance;
@@ -285,7 +285,7 @@ public class GenerateLayout : MonoBehaviour
                             }
                             else
                             {
-                                path = 0;
+                                paths = 0;
                             }
 
                         }

@@ -1,0 +1,99 @@
+// Plain stand-in for UnityEngine's Renderer, Camera, Animator, AudioSource and art assets, written for this project: no output.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class Material : Object { }
+    public class Sprite : Object { }
+    public class AudioClip : Object { }
+
+    // A box of size (default 1,1,1) around the object, turned and scaled by the transform.
+    public class Renderer : Component
+    {
+        public Vector3 size = Vector3.one;
+        public bool enabled = true;
+        public Material sharedMaterial;
+        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Bounds bounds => new Box(transform, Vector3.zero, size).Aabb();
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    // Top-down: screen (x, y) lies at (cam.x + (x - 400) / 20, cam.y, cam.z + (y - 300) / 20), rays point down.
+    public class Camera : Behaviour
+    {
+        public static Camera main => EngineHost.objects.Where(g => !g.dead && !g.asset && g.tag == "MainCamera" && g.activeInHierarchy)
+            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            Vector3 p = transform.position;
+            return new Ray(new Vector3(p.x + (pos.x - 400) / 20, p.y, p.z + (pos.y - 300) / 20), Vector3.down);
+        }
+    }
+
+    // Parameters by name or hash; a trigger reads as a bool until reset.
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<int, float> values = new Dictionary<int, float>();
+        public float speed = 1;
+
+        // FNV-1a over the UTF-8 bytes, so the same name always gives the same hash.
+        public static int StringToHash(string name)
+        {
+            uint h = 2166136261;
+            foreach (byte b in Encoding.UTF8.GetBytes(name))
+            {
+                h = (h ^ b) * 16777619;
+            }
+            return (int)h;
+        }
+
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public void SetBool(int id, bool value) => values[id] = value ? 1 : 0;
+        public bool GetBool(string name) => GetBool(StringToHash(name));
+        public bool GetBool(int id) => GetFloat(id) != 0;
+        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+        public void SetFloat(int id, float value) => values[id] = value;
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public float GetFloat(int id) => values.TryGetValue(id, out float v) ? v : 0;
+        public void SetInteger(string name, int value) => SetFloat(StringToHash(name), value);
+        public void SetInteger(int id, int value) => SetFloat(id, value);
+        public int GetInteger(string name) => (int)GetFloat(name);
+        public int GetInteger(int id) => (int)GetFloat(id);
+        public void SetTrigger(string name) => SetBool(name, true);
+        public void SetTrigger(int id) => SetBool(id, true);
+        public void ResetTrigger(string name) => SetBool(name, false);
+        public void ResetTrigger(int id) => SetBool(id, false);
+    }
+
+    // Remembers what it was asked to play (lastPlayed, plays) instead of sounding.
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+        public AudioClip lastPlayed { get; private set; }
+        public int plays { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+            lastPlayed = clip;
+            plays++;
+        }
+        public void Pause() => isPlaying = false;
+        public void Stop() => isPlaying = false;
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
+        {
+            lastPlayed = clip;
+            plays++;
+        }
+    }
+}

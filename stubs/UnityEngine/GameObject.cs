@@ -1,0 +1,149 @@
+// Plain stand-in for UnityEngine's GameObject, Component and Behaviour, written for this project.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> comps = new List<Component>();
+        internal bool active = true, asset;
+        public string tag = "Untagged";
+        public int layer;
+        public Transform transform { get; }
+        public GameObject gameObject => this;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Attach(transform = new Transform());
+            EngineHost.objects.Add(this);
+            foreach (Type t in components)
+            {
+                AddComponent(t);
+            }
+        }
+
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool CompareTag(string t) => tag == t;
+
+        public void SetActive(bool value)
+        {
+            if (active == value)
+            {
+                return;
+            }
+            bool was = activeInHierarchy;
+            active = value;
+            EngineHost.ActiveChanged(this, was);
+        }
+
+        internal void Attach(Component c)
+        {
+            c.gameObject = this;
+            comps.Add(c);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type need in r.types.Where(n => n != null && GetComponent(n) == null))
+                {
+                    AddComponent(need);
+                }
+            }
+            var c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            if (EngineHost.hold == 0 && !asset && activeInHierarchy)
+            {
+                EngineHost.Wake(c);
+            }
+            return c;
+        }
+
+        public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
+        public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
+        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
+        public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
+            Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToArray();
+        public T GetComponentInParent<T>(bool includeInactive = false)
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if ((includeInactive || t.gameObject.activeInHierarchy) && t.gameObject.TryGetComponent(out T c))
+                {
+                    return c;
+                }
+            }
+            return default;
+        }
+
+        // This object and everything under it, parents first.
+        internal IEnumerable<GameObject> Tree() => new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
+
+        static IEnumerable<GameObject> Live => EngineHost.objects.Where(g => !g.dead && !g.asset && g.activeInHierarchy);
+        public static GameObject Find(string name) => Live.FirstOrDefault(g => g.name == name);
+        public static GameObject FindWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
+        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.tag == tag).ToArray();
+    }
+
+    public class Component : Object
+    {
+        internal bool awoken, live, started;
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public bool CompareTag(string t) => gameObject.tag == t;
+        internal virtual bool On => true;
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>(bool includeInactive = false) => gameObject.GetComponentInParent<T>(includeInactive);
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        internal override bool On => m_Enabled;
+        public bool isActiveAndEnabled => live;
+
+        // false -> true sends OnEnable, true -> false OnDisable, when the object is awake and active.
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value)
+                {
+                    return;
+                }
+                m_Enabled = value;
+                if (!awoken || EngineHost.hold > 0 || !gameObject.activeInHierarchy)
+                {
+                    return;
+                }
+                if (value)
+                {
+                    EngineHost.Wake(this);
+                }
+                else
+                {
+                    EngineHost.Sleep(this);
+                }
+            }
+        }
+    }
+}

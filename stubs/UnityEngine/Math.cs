@@ -1,0 +1,247 @@
+// Plain stand-in for UnityEngine's vector, quaternion, colour and math types, written for this project.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x, y;
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public static Vector2 zero => new Vector2(0, 0);
+        public static Vector2 one => new Vector2(1, 1);
+        public float magnitude => MathF.Sqrt(x * x + y * y);
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public override string ToString() => $"({x:F2}, {y:F2})";
+    }
+
+    public struct Vector3
+    {
+        public float x, y, z;
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y) : this(x, y, 0) { }
+        public static Vector3 zero => new Vector3(0, 0, 0);
+        public static Vector3 one => new Vector3(1, 1, 1);
+        public static Vector3 up => new Vector3(0, 1, 0);
+        public static Vector3 down => new Vector3(0, -1, 0);
+        public static Vector3 right => new Vector3(1, 0, 0);
+        public static Vector3 left => new Vector3(-1, 0, 0);
+        public static Vector3 forward => new Vector3(0, 0, 1);
+        public static Vector3 back => new Vector3(0, 0, -1);
+        public float this[int i]
+        {
+            get => i == 0 ? x : i == 1 ? y : z;
+            set => this = new Vector3(i == 0 ? value : x, i == 1 ? value : y, i == 2 ? value : z);
+        }
+        public float sqrMagnitude => x * x + y * y + z * z;
+        public float magnitude => MathF.Sqrt(sqrMagnitude);
+        public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
+        public static Vector3 MoveTowards(Vector3 a, Vector3 b, float maxStep) => (b - a).magnitude <= maxStep ? b : a + (b - a).normalized * maxStep;
+
+        // Critically damped spring, with the usual approximation of exp.
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
+        {
+            float dt = Time.deltaTime, omega = 2 / Math.Max(0.0001f, smoothTime), k = omega * dt;
+            float e = 1 / (1 + k + 0.48f * k * k + 0.235f * k * k * k);
+            Vector3 change = current - target, temp = (velocity + omega * change) * dt;
+            velocity = (velocity - omega * temp) * e;
+            Vector3 output = target + (change + temp) * e;
+            if (Dot(target - current, output - target) > 0)
+            {
+                output = target;
+                velocity = zero;
+            }
+            return output;
+        }
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => a * d;
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+        // Approximate, as in the engine.
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
+    }
+
+    public struct Quaternion
+    {
+        public float x, y, z, w;
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized * MathF.Sin(angle * Mathf.Deg2Rad / 2);
+            return new Quaternion(n.x, n.y, n.z, MathF.Cos(angle * Mathf.Deg2Rad / 2));
+        }
+        // Turns about z, then x, then y, as the engine does.
+        public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+        public Vector3 eulerAngles => new Vector3(Deg(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
+            Deg(MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y))), Deg(MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z))));
+        static float Deg(float r) => (r * Mathf.Rad2Deg + 360) % 360;
+        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+
+        // The rotation whose axes are r (x), u (y) and f (z).
+        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+        {
+            if (forward.sqrMagnitude < 1e-10f)
+            {
+                return identity;
+            }
+            Vector3 f = forward.normalized, r = Vector3.Cross(up, f);
+            r = (r.sqrMagnitude < 1e-10f ? Vector3.Cross(Math.Abs(f.z) < 0.9f ? Vector3.forward : Vector3.right, f) : r).normalized;
+            Vector3 u = Vector3.Cross(f, r);
+            float t = r.x + u.y + f.z;
+            if (t > 0)
+            {
+                float s = MathF.Sqrt(t + 1) * 2;
+                return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, s / 4);
+            }
+            if (r.x > u.y && r.x > f.z)
+            {
+                float s = MathF.Sqrt(1 + r.x - u.y - f.z) * 2;
+                return new Quaternion(s / 4, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
+            }
+            if (u.y > f.z)
+            {
+                float s = MathF.Sqrt(1 + u.y - r.x - f.z) * 2;
+                return new Quaternion((u.x + r.y) / s, s / 4, (f.y + u.z) / s, (f.x - r.z) / s);
+            }
+            float q = MathF.Sqrt(1 + f.z - r.x - u.y) * 2;
+            return new Quaternion((f.x + r.z) / q, (f.y + u.z) / q, q / 4, (r.y - u.x) / q);
+        }
+        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            var u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = 2 * Vector3.Cross(u, v);
+            return v + q.w * t + Vector3.Cross(u, t);
+        }
+        public static bool operator ==(Quaternion a, Quaternion b) => Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+        public override bool Equals(object o) => o is Quaternion q && q == this;
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+    }
+
+    public static class Mathf
+    {
+        public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
+        public static float Abs(float f) => Math.Abs(f);
+        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
+        public static float Sqrt(float f) => MathF.Sqrt(f);
+        public static int FloorToInt(float f) => (int)MathF.Floor(f);
+        public static int RoundToInt(float f) => (int)MathF.Round(f);
+        public static float Min(float a, float b) => Math.Min(a, b);
+        public static float Max(float a, float b) => Math.Max(a, b);
+        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+        public static float Clamp01(float v) => Clamp(v, 0, 1);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1e-44f);
+    }
+
+    // Seeded by EngineHost.Seed; int max excluded, float max included.
+    public static class Random
+    {
+        internal static System.Random rng = new System.Random();
+        public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min;
+        public static float Range(float min, float max) => min + (max - min) * value;
+        public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));
+    }
+
+    public struct Color
+    {
+        public float r, g, b, a;
+        public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public static Color red => new Color(1, 0, 0);
+        public static Color green => new Color(0, 1, 0);
+        public static Color blue => new Color(0, 0, 1);
+        public static Color white => new Color(1, 1, 1);
+        public static Color black => new Color(0, 0, 0);
+        public static Color clear => new Color(0, 0, 0, 0);
+        public static bool operator ==(Color x, Color y) => x.Equals(y);
+        public static bool operator !=(Color x, Color y) => !x.Equals(y);
+        public override bool Equals(object o) => o is Color c && (r, g, b, a) == (c.r, c.g, c.b, c.a);
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center, extents;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
+        public Vector3 size => extents * 2;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+        public bool Contains(Vector3 p) => Intersects(new Bounds(p, Vector3.zero));
+        public bool Intersects(Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 GetPoint(float d) => origin + direction * d;
+    }
+
+    public struct Plane
+    {
+        public Vector3 normal;
+        public float distance;
+        public Plane(Vector3 normal, float d) { this.normal = normal.normalized; distance = d; }
+        public bool Raycast(Ray ray, out float enter)
+        {
+            float v = Vector3.Dot(ray.direction, normal);
+            enter = Math.Abs(v) < 1e-6f ? 0 : (-Vector3.Dot(ray.origin, normal) - distance) / v;
+            return enter > 0;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform => collider.transform;
+    }
+
+    // Layers 0-7 are the engine's; any other name gets the next free layer (8, 9 ...) when first asked for.
+    public struct LayerMask
+    {
+        static readonly List<string> names = new List<string>("Default,TransparentFX,Ignore Raycast,,Water,UI,,".Split(','));
+        public int value;
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+        public static int NameToLayer(string name)
+        {
+            if (!names.Contains(name))
+            {
+                names.Add(name);
+            }
+            return names.IndexOf(name);
+        }
+        public static string LayerToName(int layer) => layer < names.Count ? names[layer] : "";
+        public static int GetMask(params string[] layerNames)
+        {
+            int m = 0;
+            Array.ForEach(layerNames, n => m |= 1 << NameToLayer(n));
+            return m;
+        }
+    }
+}
