@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
@@ -59,8 +60,10 @@ public static class DungeonScenes
         player.AddComponent<Rigidbody>();
         player.AddComponent<PlayerCollision>();
         Set(player.AddComponent<Knockback>(), "knockbackForce", 10f, "delay", 0.2f);
-        Health(player, 3, 2);
-        GameObject sword = SwordBox(player.transform, 1f, new Vector3(0, 1, 1.5f));
+        Sprite full = new Sprite { name = "Full Heart" };
+        Set(player.AddComponent<HealthSystem>(), "maxHealth", 3f, "deathDelay", 2f, "fullHeart", full, "halfHeart", new Sprite { name = "Half Heart" },
+            "emptyHeart", new Sprite { name = "Empty Heart" });
+        GameObject sword = SwordBox(player.transform, 1f, new Vector3(0, 0, 1.5f));
         Set(player.AddComponent<PlayerMovement>(), "normalSpeed", 300f, "blockingSpeed", 100f, "attackDelay", 0.2f, "attackCollider", sword,
             "shieldModel", Obj("Shield", player.transform), "model", Anim("Model", player.transform), "weaponEffects", Anim("Weapon Effects", player.transform));
 
@@ -79,7 +82,7 @@ public static class DungeonScenes
         Transform hearts = Obj("Hearts Container", canvas, "Hearts Container").transform;
         for (int i = 1; i <= 3; i++)
         {
-            Obj("Heart " + i, hearts).AddComponent<Image>().sprite = FullHeart;
+            Obj("Heart " + i, hearts).AddComponent<Image>().sprite = full;
         }
         Label(Obj("Death Screen", canvas).transform, "Message", "You Died");
         Obj("Key UI", canvas).AddComponent<Image>().sprite = new Sprite { name = "Key Icon" };
@@ -88,10 +91,6 @@ public static class DungeonScenes
         Button(pause, "Resume", player.GetComponent<PlayerMovement>().Pause);
         Label(Obj("Game UI", canvas).transform, "Hint", "Find the key, open the boss room, defeat the boss");
     }
-
-    // The hearts' sprites, shared by the scene and the prefabs.
-    public static readonly Sprite FullHeart = new Sprite { name = "Full Heart" }, HalfHeart = new Sprite { name = "Half Heart" },
-        EmptyHeart = new Sprite { name = "Empty Heart" };
 
     // The Resources folder: room shapes, enemies, doors, key, fog, paths and floor materials.
     static void Assets()
@@ -103,21 +102,25 @@ public static class DungeonScenes
         Room("BossRoom/Room", 24, 1, "[0,1]", "[1,0]", "[-1,0]");
         Room("KeyRoom/Room", 12, 0, "[0,1]", "[1,0]", "[-1,0]");
 
-        GameObject melee = Enemy("Enemies/Melee Enemy", "Enemy", 2, 1);
+        GameObject melee = Enemy("Melee Enemy", "Enemy", 2, 1);
         Set(melee.AddComponent<MeleeEnemyMovement>(), "detectionRange", 6f, "attackRange", 1.8f, "patrolDistance", 4f, "speed", 3f, "attackDelay", 0.5f,
-            "attackCollider", SwordBox(melee.transform, 0.5f, new Vector3(0, 1, 1.2f)), "model", Anim("Model", melee.transform),
+            "attackCollider", SwordBox(melee.transform, 0.5f, new Vector3(0, 0, 1.2f)), "model", Anim("Model", melee.transform),
             "weaponEffects", Anim("Weapon Effects", melee.transform));
-        GameObject ranged = Enemy("Enemies/Ranged Enemy", "Enemy", 2, 1);
+        EngineHost.Asset(melee, "Enemies/Melee Enemy");
+        GameObject ranged = Enemy("Ranged Enemy", "Enemy", 2, 1);
         Set(ranged.AddComponent<RangedEnemyMovement>(), "detectionRange", 10f, "attackRange", 7f, "retreatRange", 3f, "patrolDistance", 4f, "speed", 2.5f,
-            "damage", 0.5f, "arrowSpeed", 800f, "fireRate", 1f, "gracePeriod", 1f, "model", Anim("Model", ranged.transform));
-        GameObject wisp = Enemy("Enemies/Wisp", "Wisp", 1, 0.5f);
+            "damage", 0.5f, "arrowSpeed", 800f, "fireRate", 2f, "gracePeriod", 1f, "model", Anim("Model", ranged.transform));
+        EngineHost.Asset(ranged, "Enemies/Ranged Enemy");
+        GameObject wisp = Enemy("Wisp", "Wisp", 1, 0.5f);
         wisp.GetComponent<Collider>().isTrigger = true;
         Set(wisp.AddComponent<WispMovement>(), "speed", 2f, "patrolDistance", 3f, "healAmount", 1f);
         Obj("Model", wisp.transform).AddComponent<FaceCamera>();
-        GameObject boss = Enemy("BossRoom/Boss Enemy", "Boss", 6, 1.5f);
+        EngineHost.Asset(wisp, "Enemies/Wisp");
+        GameObject boss = Enemy("Boss Enemy", "Boss", 6, 1.5f);
         Set(boss.AddComponent<MeleeEnemyMovement>(), "detectionRange", 10f, "attackRange", 2.5f, "patrolDistance", 3f, "speed", 2f, "attackDelay", 0.8f,
-            "attackCollider", SwordBox(boss.transform, 1f, new Vector3(0, 1, 1.8f)), "model", Anim("Model", boss.transform),
+            "attackCollider", SwordBox(boss.transform, 1f, new Vector3(0, 0, 1.8f)), "model", Anim("Model", boss.transform),
             "weaponEffects", Anim("Weapon Effects", boss.transform));
+        EngineHost.Asset(boss, "BossRoom/Boss Enemy");
 
         EngineHost.Asset(Box("LockedDoor", null, Vector3.zero, new Vector3(4, 3, 0.5f), "Locked Door"), "BossRoom/LockedDoor");
         EngineHost.Asset(Box("Door", null, Vector3.zero, new Vector3(4, 3, 0.5f), "Door"), "Door");
@@ -160,20 +163,14 @@ public static class DungeonScenes
         EngineHost.Asset(room, path);
     }
 
-    static GameObject Enemy(string path, string tag, float health, float size)
+    static GameObject Enemy(string name, string tag, float health, float size)
     {
-        GameObject enemy = Box(path.Substring(path.IndexOf('/') + 1), null, Vector3.zero, new Vector3(size, 2, size), tag);
+        GameObject enemy = Box(name, null, Vector3.zero, new Vector3(size, 2, size), tag);
         enemy.AddComponent<Rigidbody>();
         enemy.AddComponent<NavMeshAgent>();
         Set(enemy.AddComponent<Knockback>(), "knockbackForce", 8f, "delay", 0.2f);
-        Health(enemy, health, 0);
-        return EngineHost.Asset(enemy, path);
-    }
-
-    static void Health(GameObject body, float max, float deathDelay)
-    {
-        Set(body.AddComponent<HealthSystem>(), "maxHealth", max, "deathDelay", deathDelay, "fullHeart", FullHeart, "halfHeart", HalfHeart,
-            "emptyHeart", EmptyHeart);
+        Set(enemy.AddComponent<HealthSystem>(), "maxHealth", health);
+        return enemy;
     }
 
     // A sword hitbox: a trigger box in front of its holder, shown only during a swing.
@@ -181,6 +178,7 @@ public static class DungeonScenes
     {
         GameObject sword = Box("Sword", holder, at, new Vector3(1.2f, 1, 1), null);
         sword.GetComponent<Collider>().isTrigger = true;
+        sword.SetActive(false);
         Set(sword.AddComponent<Sword>(), "damage", damage);
         return sword;
     }

@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine's Renderer, Camera, Animator, AudioSource and art assets, written for this project: no output.
+// Plain stand-in for UnityEngine's Renderer, Camera, Animator, AudioSource and art assets, written for this project: nothing is drawn or heard.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -14,8 +14,8 @@ namespace UnityEngine
     {
         public Vector3 size = Vector3.one;
         public bool enabled = true;
-        public Material sharedMaterial;
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material material;
+        public Material sharedMaterial { get => material; set => material = value; }
         public Bounds bounds => new Box(transform, Vector3.zero, size).Aabb();
     }
 
@@ -25,59 +25,46 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    // Top-down: screen (x, y) lies at (cam.x + (x - 400) / 20, cam.y, cam.z + (y - 300) / 20), rays point down.
+    // Top-down: screen (x, y) is over (cam.x + (x - 400) / 20, cam.y, cam.z + (y - 300) / 20); rays point down.
     public class Camera : Behaviour
     {
-        public static Camera main => EngineHost.objects.Where(g => !g.dead && !g.asset && g.tag == "MainCamera" && g.activeInHierarchy)
+        public static Camera main => EngineHost.Scene.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-        public Ray ScreenPointToRay(Vector3 pos)
-        {
-            Vector3 p = transform.position;
-            return new Ray(new Vector3(p.x + (pos.x - 400) / 20, p.y, p.z + (pos.y - 300) / 20), Vector3.down);
-        }
+        public Ray ScreenPointToRay(Vector3 pos) =>
+            new Ray(transform.position + new Vector3((pos.x - 400) / 20, 0, (pos.y - 300) / 20), Vector3.down);
     }
 
-    // Parameters by name or hash; a trigger reads as a bool until reset.
+    // Parameters by name or hash; a trigger reads as a bool (GetBool) until reset.
     public class Animator : Behaviour
     {
         readonly Dictionary<int, float> values = new Dictionary<int, float>();
         public float speed = 1;
 
-        // FNV-1a over the UTF-8 bytes, so the same name always gives the same hash.
-        public static int StringToHash(string name)
-        {
-            uint h = 2166136261;
-            foreach (byte b in Encoding.UTF8.GetBytes(name))
-            {
-                h = (h ^ b) * 16777619;
-            }
-            return (int)h;
-        }
+        // FNV-1a over the UTF-8 bytes: the same name always gives the same hash.
+        public static int StringToHash(string name) => (int)Encoding.UTF8.GetBytes(name).Aggregate(2166136261, (h, b) => (h ^ b) * 16777619);
 
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-        public void SetBool(int id, bool value) => values[id] = value ? 1 : 0;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => GetFloat(id) != 0;
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => values[id] = value;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => values.TryGetValue(id, out float v) ? v : 0;
-        public void SetInteger(string name, int value) => SetFloat(StringToHash(name), value);
+        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public void SetBool(int id, bool value) => SetFloat(id, value ? 1 : 0);
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public bool GetBool(int id) => GetFloat(id) != 0;
+        public bool GetBool(string name) => GetFloat(name) != 0;
         public void SetInteger(int id, int value) => SetFloat(id, value);
-        public int GetInteger(string name) => (int)GetFloat(name);
+        public void SetInteger(string name, int value) => SetFloat(name, value);
         public int GetInteger(int id) => (int)GetFloat(id);
-        public void SetTrigger(string name) => SetBool(name, true);
+        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetTrigger(int id) => SetBool(id, true);
+        public void SetTrigger(string name) => SetBool(name, true);
         public void ResetTrigger(string name) => SetBool(name, false);
-        public void ResetTrigger(int id) => SetBool(id, false);
     }
 
-    // Remembers what it was asked to play (lastPlayed, plays) instead of sounding.
+    // Remembers what it was asked to play (isPlaying, lastPlayed, plays).
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public AudioClip lastPlayed { get; private set; }
         public int plays { get; private set; }
@@ -85,8 +72,7 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-            lastPlayed = clip;
-            plays++;
+            PlayOneShot(clip);
         }
         public void Pause() => isPlaying = false;
         public void Stop() => isPlaying = false;

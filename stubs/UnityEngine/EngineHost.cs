@@ -62,14 +62,11 @@ namespace UnityEngine
             }
             if (hold == 0)
             {
-                foreach (GameObject g in Scene.ToArray())
-                {
-                    WakeObject(g);
-                }
                 if (!inFrame)
                 {
                     Flush();
                 }
+                Roots.ToList().ForEach(Activate);
             }
         }
 
@@ -185,7 +182,7 @@ namespace UnityEngine
 
         internal static void Wake(Component c)
         {
-            if (!c.awoken)
+            if (!c.awoken && !c.dead)
             {
                 c.awoken = true;
                 Send(c, "Awake");
@@ -206,17 +203,13 @@ namespace UnityEngine
             }
         }
 
-        static void WakeObject(GameObject g)
+        // g has become active: wakes its components, then its active children.
+        internal static void Activate(GameObject g)
         {
             foreach (Component c in g.comps.ToArray().TakeWhile(_ => !g.dead && g.activeInHierarchy))
             {
                 Wake(c);
             }
-        }
-
-        internal static void Activate(GameObject g)
-        {
-            WakeObject(g);
             foreach (Transform t in g.transform.children.ToArray().Where(t => t.gameObject.activeInHierarchy))
             {
                 Activate(t.gameObject);

@@ -14,16 +14,12 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name = "New Game Object", params Type[] components)
         {
             this.name = name;
             Attach(transform = new Transform());
             EngineHost.objects.Add(this);
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
+            Array.ForEach(components, t => AddComponent(t));
         }
 
         public bool activeSelf => active;
@@ -32,10 +28,6 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (active == value)
-            {
-                return;
-            }
             bool was = activeInHierarchy;
             active = value;
             EngineHost.ActiveChanged(this, was);
@@ -47,15 +39,13 @@ namespace UnityEngine
             comps.Add(c);
         }
 
+        // Adds what [RequireComponent] asks for first; wakes the component at once outside EngineHost.Build.
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type need in r.types.Where(n => n != null && GetComponent(n) == null))
-                {
-                    AddComponent(need);
-                }
+                r.types.Where(n => n != null && GetComponent(n) == null).ToList().ForEach(n => AddComponent(n));
             }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
@@ -73,38 +63,28 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToArray();
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if ((includeInactive || t.gameObject.activeInHierarchy) && t.gameObject.TryGetComponent(out T c))
-                {
-                    return c;
-                }
-            }
-            return default;
-        }
+        public T GetComponentInParent<T>(bool includeInactive = false) =>
+            Chain().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).FirstOrDefault();
 
-        // This object and everything under it, parents first.
-        internal IEnumerable<GameObject> Tree() => new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
+        // This object and everything under it, parents first; or this object and those above it.
+        internal IEnumerable<GameObject> Tree() => transform.children.SelectMany(c => c.gameObject.Tree()).Prepend(this);
+        IEnumerable<GameObject> Chain() => transform.parent == null ? new[] { this } : transform.parent.gameObject.Chain().Prepend(this);
 
-        static IEnumerable<GameObject> Live => EngineHost.objects.Where(g => !g.dead && !g.asset && g.activeInHierarchy);
+        static IEnumerable<GameObject> Live => EngineHost.Scene.Where(g => g.activeInHierarchy);
         public static GameObject Find(string name) => Live.FirstOrDefault(g => g.name == name);
         public static GameObject FindWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.tag == tag).ToArray();
     }
 
     public class Component : Object
     {
         internal bool awoken, live, started;
+        internal virtual bool On => true;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
-        internal virtual bool On => true;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
@@ -120,28 +100,17 @@ namespace UnityEngine
         internal override bool On => m_Enabled;
         public bool isActiveAndEnabled => live;
 
-        // false -> true sends OnEnable, true -> false OnDisable, when the object is awake and active.
+        // false -> true sends OnEnable, true -> false OnDisable, once the object is awake and active.
         public bool enabled
         {
             get => m_Enabled;
             set
             {
-                if (m_Enabled == value)
-                {
-                    return;
-                }
+                bool was = m_Enabled;
                 m_Enabled = value;
-                if (!awoken || EngineHost.hold > 0 || !gameObject.activeInHierarchy)
+                if (was != value && awoken && EngineHost.hold == 0 && gameObject.activeInHierarchy)
                 {
-                    return;
-                }
-                if (value)
-                {
-                    EngineHost.Wake(this);
-                }
-                else
-                {
-                    EngineHost.Sleep(this);
+                    (value ? (Action<Component>)EngineHost.Wake : EngineHost.Sleep)(this);
                 }
             }
         }

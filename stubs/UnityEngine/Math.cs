@@ -8,12 +8,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
-        public float magnitude => MathF.Sqrt(x * x + y * y);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({x:F2}, {y:F2})";
@@ -29,9 +23,7 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public float this[int i]
         {
             get => i == 0 ? x : i == 1 ? y : z;
@@ -95,34 +87,13 @@ namespace UnityEngine
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
-        // The rotation whose axes are r (x), u (y) and f (z).
+        // Yaw and pitch turn z onto forward, then a roll about it brings y as near to up as it goes.
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {
-            if (forward.sqrMagnitude < 1e-10f)
-            {
-                return identity;
-            }
-            Vector3 f = forward.normalized, r = Vector3.Cross(up, f);
-            r = (r.sqrMagnitude < 1e-10f ? Vector3.Cross(Math.Abs(f.z) < 0.9f ? Vector3.forward : Vector3.right, f) : r).normalized;
-            Vector3 u = Vector3.Cross(f, r);
-            float t = r.x + u.y + f.z;
-            if (t > 0)
-            {
-                float s = MathF.Sqrt(t + 1) * 2;
-                return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, s / 4);
-            }
-            if (r.x > u.y && r.x > f.z)
-            {
-                float s = MathF.Sqrt(1 + r.x - u.y - f.z) * 2;
-                return new Quaternion(s / 4, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-            }
-            if (u.y > f.z)
-            {
-                float s = MathF.Sqrt(1 + u.y - r.x - f.z) * 2;
-                return new Quaternion((u.x + r.y) / s, s / 4, (f.y + u.z) / s, (f.x - r.z) / s);
-            }
-            float q = MathF.Sqrt(1 + f.z - r.x - u.y) * 2;
-            return new Quaternion((f.x + r.z) / q, (f.y + u.z) / q, q / 4, (r.y - u.x) / q);
+            Vector3 f = forward.normalized, w = Vector3.Cross(f, Vector3.Cross(up, f));
+            Quaternion q = Euler(-MathF.Asin(f.y) * Mathf.Rad2Deg, MathF.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);
+            Vector3 u = q * Vector3.up;
+            return w.sqrMagnitude < 1e-10f ? q : AngleAxis(MathF.Atan2(Vector3.Dot(Vector3.Cross(u, w), f), Vector3.Dot(u, w)) * Mathf.Rad2Deg, f) * q;
         }
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -144,9 +115,7 @@ namespace UnityEngine
         public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
         public static float Abs(float f) => Math.Abs(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-        public static float Sqrt(float f) => MathF.Sqrt(f);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
-        public static int RoundToInt(float f) => (int)MathF.Round(f);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
@@ -170,8 +139,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color red => new Color(1, 0, 0);
-        public static Color green => new Color(0, 1, 0);
-        public static Color blue => new Color(0, 0, 1);
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
         public static Color clear => new Color(0, 0, 0, 0);
@@ -236,7 +203,6 @@ namespace UnityEngine
             }
             return names.IndexOf(name);
         }
-        public static string LayerToName(int layer) => layer < names.Count ? names[layer] : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;

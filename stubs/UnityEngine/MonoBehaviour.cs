@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        // Runs at once up to the first yield; the rest runs in the frame's coroutine pass.
+        // Runs at once up to the first yield; the rest runs in each frame's coroutine pass.
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) => routine.done = true;
-        public void StopCoroutine(IEnumerator routine) => EngineHost.coroutines.ForEach(c => c.done |= c.first == routine);
         public void StopAllCoroutines() => EngineHost.coroutines.ForEach(c => c.done |= c.owner == this);
         public static void print(object message) => Debug.Log(message);
     }
@@ -38,44 +37,38 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal IEnumerator first;
         internal bool done;
         internal int frame;
         internal double wake;
         internal object wait;
 
-        internal bool Ready => Time.frameCount >= frame && Time.t >= wake - 1e-5 &&
-            !(wait is Coroutine c && !c.done) && !(wait is AsyncOperation op && !op.isDone);
+        // WaitForSeconds counts scaled time; anything else yielded waits a frame (or until done).
+        internal bool Ready => Time.frameCount >= frame && Time.t >= wake - 1e-5 && !(wait is Coroutine c && !c.done) && !(wait is AsyncOperation op && !op.isDone);
 
-        // Steps the innermost routine until something is yielded; nested IEnumerators run inside.
+        // Steps the innermost routine until it yields; a yielded IEnumerator runs nested.
         internal void Advance()
         {
-            first ??= stack.Peek();
             while (stack.Count > 0)
             {
                 IEnumerator top = stack.Peek();
-                bool more;
                 try
                 {
-                    more = top.MoveNext();
+                    if (!top.MoveNext())
+                    {
+                        stack.Pop();
+                        continue;
+                    }
                 }
                 catch (System.Exception e)
                 {
                     EngineHost.LogException(e);
                     break;
-                }
-                if (!more)
-                {
-                    stack.Pop();
-                    continue;
                 }
                 wait = top.Current;
                 if (wait is IEnumerator inner)

@@ -95,7 +95,7 @@ namespace UnityEngine
                 for (Type t = type; t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 {
                     list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && Storable(f.FieldType)
+                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && Storable(f.FieldType)
                             && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || StubProperty(f))));
                 }
                 fieldCache[type] = fs = list.ToArray();
@@ -110,7 +110,7 @@ namespace UnityEngine
             t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)
             || (t.IsArray ? t.GetArrayRank() == 1 && Storable(t.GetElementType())
             : t.IsGenericType ? t.GetGenericTypeDefinition() == typeof(List<>) && Storable(t.GetGenericArguments()[0])
-            : t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && ScriptType(t.Assembly));
+            : t.IsClass && !t.IsAbstract && t.BaseType != typeof(MulticastDelegate) && t.IsDefined(typeof(SerializableAttribute), false) && ScriptType(t.Assembly));
 
         // The stand-ins, or code built on them (not the framework or other packages).
         static bool ScriptType(Assembly a)

@@ -21,10 +21,9 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => p == null ? localRotation : p.rotation * localRotation;
-            set => localRotation = p == null ? value : Quaternion.Inverse(p.rotation) * value;
+            set => localRotation = Quaternion.Inverse(p == null ? Quaternion.identity : p.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => p == null ? localScale : Vector3.Scale(p.lossyScale, localScale);
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
@@ -40,14 +39,12 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRotation) * ((p == null ? w : p.InverseTransformPoint(w)) - localPosition);
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Transform parent { get => p; set => SetParent(value); }
-        public Transform root => p == null ? this : p.root;
         public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            Vector3 pos = position, scale = lossyScale;
+            Vector3 pos = position, scale = lossyScale, ps = parent == null ? Vector3.one : parent.lossyScale;
             Quaternion rot = rotation;
             bool was = gameObject.activeInHierarchy;
             p?.children.Remove(this);
@@ -57,7 +54,6 @@ namespace UnityEngine
             {
                 position = pos;
                 rotation = rot;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
                 localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
             }
             EngineHost.ActiveChanged(gameObject, was);
@@ -65,29 +61,18 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => p == null ? 0 : p.children.IndexOf(this);
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        // A direct child by name, or a path "a/b".
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t?.children.FirstOrDefault(c => c.name == part);
-            }
-            return t;
-        }
+        // A child by name, or by a path "a/b".
+        public Transform Find(string n) => n.Split('/').Aggregate(this, (t, part) => t?.children.FirstOrDefault(c => c.name == part));
 
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
+        public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-10f)
+            if (worldPosition != position)
             {
-                rotation = Quaternion.LookRotation(d, worldUp);
+                rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
             }
         }
     }

@@ -311,13 +311,10 @@ namespace GARTADOR.Manager
         /// </summary>
         private void Event_Reset游戏倒计时_OnRaised()
         {
-            // A new happy tween is built from the current value, before the value is reset to 0
-            // below. It therefore starts from the old happiness, and the next tween update
-            // overwrites the 0.
-            ResetHappyTweener();
             countdownTweener.Restart();
             Int_游戏倒计时.Value = MaxWorkTime;
             Float_快乐数值.Value = 0;
+            ResetHappyTweener();
             m_BossAnimator.SetBool(hash_老板发现摸鱼, false);
             m_PlayerAnimator.SetBool(hash_摸鱼成功, false);
             m_BGMAudioSource.Play();

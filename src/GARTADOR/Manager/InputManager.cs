@@ -58,8 +58,7 @@ namespace GARTADOR.Manager
 
 		private void Happy_started(UnityEngine.InputSystem.InputAction.CallbackContext callback)
 		{
-			// Bool_老板回头 here is the variable object itself, tested for being assigned, not for its
-			// Value.
+			// Bool_老板回头 reads as its Value here, through Soap's implicit conversion.
 			if (Bool_玩家摸鱼.Value && Bool_老板回头)
 			{
 				return;
