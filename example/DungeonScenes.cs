@@ -33,7 +33,7 @@ public static class DungeonScenes
         Set(Audio(), "musicSlider", music, "sfxSlider", sfx);
     }
 
-    static void EndScreen(string text)
+    public static void EndScreen(string text)
     {
         MainCamera();
         LevelManager lm = Manager();
@@ -154,10 +154,10 @@ public static class DungeonScenes
         foreach (string side in walls)
         {
             string[] d = side.Trim('[', ']').Split(',');
-            float dx = float.Parse(d[0]), dz = float.Parse(d[1]);
+            int dx = int.Parse(d[0]), dz = int.Parse(d[1]);
             GameObject wall = Box("InvalidExit" + side, room.transform, Vector3.zero, Vector3.one, "Wall");
             wall.layer = 8;
-            wall.transform.localPosition = new Vector3(dx / 2, 1.5f, dz / 2);
+            wall.transform.localPosition = new Vector3(dx / 2f, 1.5f, dz / 2f);
             wall.transform.localScale = new Vector3(dz == 0 ? 0.05f : 1, 2, dx == 0 ? 0.05f : 1);
         }
         EngineHost.Asset(room, path);

@@ -121,8 +121,8 @@ public class DungeonTests
         Assert.Equal((start.position.x, start.position.z), (player.transform.position.x, player.transform.position.z));
         Assert.Equal((start.position.x, start.position.z), (camera.position.x, camera.position.z));
         Assert.True(rooms.Count >= DungeonScenes.RoomsToExit + 2);
-        Vector3 key = GameObject.FindWithTag("Key").transform.position;
-        Assert.Equal(key.x, rooms[Cell(rooms, 4)].transform.position.x);
+        Vector3 key = GameObject.FindWithTag("Key").transform.position, keyRoom = rooms[Cell(rooms, 4)].transform.position;
+        Assert.Equal((keyRoom.x, keyRoom.z), (key.x, key.z));
         int paths = 0, blocked = 0;
         foreach (var (c, room) in rooms)
         {
