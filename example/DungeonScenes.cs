@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static SceneFields;
 
 // The dungeon crawler's scenes and Resources prefabs, as its scene and prefab files would hold them.
 public static class DungeonScenes
@@ -245,16 +245,5 @@ public static class DungeonScenes
         o.AddComponent<Renderer>().size = size;
         o.AddComponent<Collider>().size = size;
         return o;
-    }
-
-    // Sets serialized fields by name, as the scene file would.
-    static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            FieldInfo f = target.GetType().GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            f.SetValue(target, f.FieldType.IsPrimitive ? Convert.ChangeType(fields[i + 1], f.FieldType) : fields[i + 1]);
-        }
-        return target;
     }
 }

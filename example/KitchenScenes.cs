@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static SceneFields;
 
 // The kitchen game's scenes, prefabs and assets, as its scene and prefab files would hold them.
 public static class KitchenScenes
@@ -192,25 +192,5 @@ public static class KitchenScenes
     static T Add<T>(GameObject go, params object[] fields) where T : Component
     {
         return Set(go.AddComponent<T>(), fields);
-    }
-
-    // Sets serialized fields by name, as the inspector does
-    public static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Field(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
-        }
-        return target;
-    }
-
-    public static object Get(object target, string field)
-    {
-        return Field(target.GetType(), field).GetValue(target);
-    }
-
-    static FieldInfo Field(System.Type type, string name)
-    {
-        return type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? Field(type.BaseType, name);
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using GARTADOR.Character;
 using GARTADOR.HUD;
 using GARTADOR.Manager;
@@ -9,6 +8,7 @@ using Sonity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneFields;
 
 // The office slacking game's scene, as its scene file would hold it: the managers and the boss sharing
 // their Soap assets, the employee, the computer screen, the sounds and the HUD.
@@ -116,16 +116,6 @@ public static class OfficeScenes
         var o = new GameObject(name);
         o.transform.SetParent(parent, false);
         return o.AddComponent<T>();
-    }
-
-    // Sets serialized fields by name, as the scene file would.
-    static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            target.GetType().GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, fields[i + 1]);
-        }
-        return target;
     }
 }
 

@@ -418,14 +418,14 @@ public class KitchenTests
     {
         Kitchen();
         var manager = Find<OrderManager>("Orders");
-        KitchenScenes.Set(manager, "nextOrderCooldown", 0.2f, "orderTimeLimit", 2f);
+        SceneFields.Set(manager, "nextOrderCooldown", 0.2f, "orderTimeLimit", 2f);
         int fulfilled = 0, mismatched = 0;
-        ((UnityEvent)KitchenScenes.Get(manager, "OnOrderFullfilled")).AddListener(() => fulfilled++);
-        ((UnityEvent)KitchenScenes.Get(manager, "OnOrderMissmatch")).AddListener(() => mismatched++);
+        ((UnityEvent)SceneFields.Get(manager, "OnOrderFullfilled")).AddListener(() => fulfilled++);
+        ((UnityEvent)SceneFields.Get(manager, "OnOrderMissmatch")).AddListener(() => mismatched++);
         Runner.Run("100");
-        var orders = (List<OrderManager.Order>)KitchenScenes.Get(manager, "orders");
+        var orders = (List<OrderManager.Order>)SceneFields.Get(manager, "orders");
         Assert.Equal(3, orders.Count);
-        KitchenScenes.Set(manager, "nextOrderCooldown", 100f);
+        SceneFields.Set(manager, "nextOrderCooldown", 100f);
         // The oldest order is for something else; the burger closest to expiry is taken
         var other = orders[0];
         other.recipe = KitchenScenes.Recipe(I["Bun"], true);
