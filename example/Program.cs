@@ -67,7 +67,7 @@ public static class Runner
                     ok = xy.Length == 2 && TryFloat(xy[0], out x) & TryFloat(xy[1], out y);
                     actions.Add(() => EngineHost.MousePosition = new Vector3(x, y, 0));
                     break;
-                case "click" when arg != null: actions.Add(() => With<Button>(arg, b => b.onClick.Invoke())); break;
+                case "click" when arg != null: actions.Add(() => With<Button>(arg, Click)); break;
                 case "activate" when arg != null: actions.Add(() => With<Transform>(arg, t => t.gameObject.SetActive(true))); break;
                 case "deactivate" when arg != null: actions.Add(() => With<Transform>(arg, t => t.gameObject.SetActive(false))); break;
                 case "type" when colon >= 0: actions.Add(() => With<InputField>(name, f => f.text = value)); break;
@@ -105,6 +105,17 @@ public static class Runner
         {
             Console.Write(Dump());
         }
+    }
+
+    // Only a button on the screen can be pressed.
+    static void Click(Button button)
+    {
+        if (button.gameObject.activeInHierarchy)
+        {
+            button.onClick.Invoke();
+            return;
+        }
+        Console.WriteLine(button.name + " is not shown");
     }
 
     static bool TryFloat(string s, out float f)
