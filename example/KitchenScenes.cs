@@ -66,10 +66,11 @@ public static class KitchenScenes
         restart.SetActive(false);
         summary.SetActive(false);
 
-        // Players: two prefabs, two spawn points
+        // Players: two prefabs with their own keys (interact, attack, throw), two spawn points
         var manager = Obj("PlayerInputManager");
         var input = Add<PlayerInputManager>(manager);
-        Add<PlayerSpawner>(manager, "inputManager", input, "prefabs", new List<GameObject> { Player("Player1"), Player("Player2") },
+        Add<PlayerSpawner>(manager, "inputManager", input,
+            "prefabs", new List<GameObject> { Player("Player1", "e", "space", "q"), Player("Player2", "o", "p", "i") },
             "spawnPositions", new[] { Obj("SpawnPoint1", null, 0, 0, -4).transform, Obj("SpawnPoint2", null, 2, 0, -4).transform });
 
         // Stations along z = 0, four apart
@@ -101,7 +102,6 @@ public static class KitchenScenes
         var guyController = Add<GuyController>(guy);
         var kill = Add<Actionable>(guy, "actionType", Actionable.ActionType.Kill, "highlight", Highlight(guy), "progressTime", 0.4f);
         var thrower = Add<IngridientSpawner>(guy, "ingridients", new List<Ingredient> { meat }, "spawnInterval", 0.1f, "throwForce", 50f, "onSpawned", new UnityEvent());
-        kill.onKilled.AddListener(guyController.Stop);
         kill.onKilled.AddListener(thrower.Spawn);
         thrower.onSpawned.AddListener(guyController.ReleaseToPool);
         var street = Obj("Street");
@@ -111,7 +111,7 @@ public static class KitchenScenes
     }
 
     // A player: input actions to the detector, its two detectors, a carry slot
-    static GameObject Player(string name)
+    static GameObject Player(string name, params string[] keys)
     {
         var go = Obj(name);
         go.AddComponent<CharacterController>();
@@ -119,9 +119,9 @@ public static class KitchenScenes
             "carryableDetector", Detector("CarryableDetector", go, CarryableLayer), "carrySlot", Obj("CarrySlot", go.transform, 0, 1, 0.8f).transform,
             "playerAnimator", go.AddComponent<Animator>(), "MinMaxThrowSpeed", new Vector2(2, 10), "MaxThrowTime", 1f, "ThrowUpParameter", 0.2f);
         var input = go.AddComponent<PlayerInput>();
-        input.AddAction("Interact", "e").AddListener(detector.OnInteract);
-        input.AddAction("Attack", "space").AddListener(detector.OnAttack);
-        input.AddAction("Throw", "q").AddListener(detector.OnThrow);
+        input.AddAction("Interact", keys[0]).AddListener(detector.OnInteract);
+        input.AddAction("Attack", keys[1]).AddListener(detector.OnAttack);
+        input.AddAction("Throw", keys[2]).AddListener(detector.OnThrow);
         return EngineHost.Asset(go);
     }
 

@@ -4,7 +4,6 @@ public class GuyController : MonoBehaviour
 {
     private GuyPool pool;
     private Vector3 end;
-    private bool walking;
 
     public void Init(GuyPool guyPool)
     {
@@ -16,14 +15,12 @@ public class GuyController : MonoBehaviour
         transform.position = start;
         transform.rotation = rotation;
         this.end = end;
-        walking = true;
         gameObject.SetActive(true);
     }
 
+    // Walks while out of the pool (active)
     void Update()
     {
-        if (!walking)
-            return;
         var step = pool.GuySpeed * Time.deltaTime;
         var toEnd = end - transform.position;
         if (toEnd.magnitude <= step)
@@ -35,16 +32,9 @@ public class GuyController : MonoBehaviour
         transform.position += toEnd.normalized * step;
     }
 
-    // A killed guy stands still while its ingredients are thrown out
-    public void Stop()
-    {
-        walking = false;
-    }
-
-    // Back to the pool at the end of the walk, or once killed
+    // Back to the pool at the end of the walk, or once killed and its ingredients thrown out
     public void ReleaseToPool()
     {
-        walking = false;
         pool.ReleaseToPool(this);
     }
 }

@@ -120,7 +120,8 @@ public class DungeonTests
         Assert.Equal(1, rooms[(7, 7)].GetComponent<RoomContents>().roomType);
         Assert.Equal((start.position.x, start.position.z), (player.transform.position.x, player.transform.position.z));
         Assert.Equal((start.position.x, start.position.z), (camera.position.x, camera.position.z));
-        Assert.True(rooms.Count >= DungeonScenes.RoomsToExit + 2);
+        // The start, the chain to the boss, ExtraRooms - 1 extra rooms (all placed for this seed) and the key room.
+        Assert.Equal(DungeonScenes.RoomsToExit + DungeonScenes.ExtraRooms + 1, rooms.Count);
         Vector3 key = GameObject.FindWithTag("Key").transform.position, keyRoom = rooms[Cell(rooms, 4)].transform.position;
         Assert.Equal((keyRoom.x, keyRoom.z), (key.x, key.z));
         int paths = 0, blocked = 0;
@@ -198,9 +199,11 @@ public class DungeonTests
         Transform room = rooms[cell].transform, enemies = GameObject.Find("Enemies").transform, doors = GameObject.Find("Doors").transform;
         GenerateLayout layout = GameObject.Find("Layout").GetComponent<GenerateLayout>();
         int spawners = room.Cast<Transform>().Count(t => t.CompareTag("Spawner"));
+        SceneFields.Set(room.GetComponent<RoomContents>(), "wispRerollChance", 1f);
         player.transform.position = room.position + new Vector3(0, 1, 0);
         EngineHost.Step(3);
         Assert.Equal(spawners, enemies.childCount);
+        Assert.DoesNotContain(enemies.Cast<Transform>(), t => t.name == "Wisp(Clone)");
         Assert.Equal(spawners, layout.enemyCount);
         Assert.Equal(Near(rooms, cell).Count, doors.Cast<Transform>().Count(t => t.CompareTag("Door")));
         Assert.Equal("Floor", room.GetComponent<Renderer>().material.name);
@@ -228,8 +231,12 @@ public class DungeonTests
     public void D6_MeleeEnemy()
     {
         GameObject player = Play();
-        Vector3 at = player.transform.position;
-        GameObject enemy = Spawn("Enemies/Melee Enemy", at + new Vector3(5, 0, 5));
+        Vector3 at = player.transform.position, off = at + new Vector3(-14, 0, 0);
+        // Far off the nav mesh it finds no patrol point, so beyond detectionRange it stands still.
+        GameObject enemy = Spawn("Enemies/Melee Enemy", off);
+        Runner.Run("40");
+        Assert.Equal(0, Vector3.Distance(off, enemy.transform.position), 3);
+        enemy.transform.position = at + new Vector3(5, 0, 5);
         Runner.Run("40");
         Assert.NotEqual(at + new Vector3(5, 0, 5), enemy.transform.position);
         Assert.Equal(new[] { "Full Heart", "Full Heart", "Full Heart" }, Hearts());
@@ -249,7 +256,11 @@ public class DungeonTests
     {
         GameObject player = Play();
         Vector3 at = player.transform.position;
-        GameObject enemy = Spawn("Enemies/Ranged Enemy", at + new Vector3(0, 0, 5));
+        // A layer-8 wall in the line holds its fire; once the wall is gone it shoots.
+        GameObject enemy = Spawn("Enemies/Ranged Enemy", at + new Vector3(0, 0, 5)), wall = Spawn("BlockedPath", at + new Vector3(0, 0, 2.5f));
+        Runner.Run("40");
+        Assert.Null(GameObject.FindWithTag("Audio Manager").GetComponent<AudioSource>().lastPlayed);
+        UnityEngine.Object.Destroy(wall);
         Runner.Run("30");
         Assert.Equal(5, enemy.transform.position.z - at.z, 2);
         Assert.Equal(1, Arrows());

@@ -60,13 +60,16 @@ public class KitchenTests
     {
         EngineHost.Reset();
         KitchenScenes.Register();
-        SceneManager.LoadScene(0);
-        Runner.Run("30");
-        Press("space");
-        Assert.Equal("splash", SceneManager.GetActiveScene().name);
-        Runner.Run("10");
-        Press("mouse0");
-        Assert.Equal("kitchen", SceneManager.GetActiveScene().name);
+        foreach (var key in new[] { "space", "mouse0", "pad_a" })
+        {
+            SceneManager.LoadScene(0);
+            Runner.Run("30");
+            Press(key);
+            Assert.Equal("splash", SceneManager.GetActiveScene().name);
+            Runner.Run("10");
+            Press(key);
+            Assert.Equal("kitchen", SceneManager.GetActiveScene().name);
+        }
     }
 
     [Fact]
@@ -128,12 +131,14 @@ public class KitchenTests
         Press("space");
         Assert.Same(bottle, p.carrySlotCarryable);
         Assert.Null(window.attachedCarryable);
-        // Another player takes it out of the first one's hands
+        // Another player takes it out of the first one's hands with its own key
         Go(0, -4);
         Runner.Run("1 join");
         var p2 = PlayerInput.all[1].GetComponent<PlayerActionDetector>();
         Go(1, -4, "Player2(Clone)");
         Press("space");
+        Assert.Same(bottle, p.carrySlotCarryable);
+        Press("p");
         Assert.Null(p.carrySlotCarryable);
         Assert.Same(bottle, p2.carrySlotCarryable);
         Assert.Same(p2.carrySlot, bottle.transform.parent);
@@ -162,6 +167,11 @@ public class KitchenTests
         Press("e");
         Assert.Same(bottle, p.carrySlotCarryable);
         Assert.Equal(new[] { I["Bun"], I["Sauce"] }, plate.ingredientsInside);
+        // Full at three: the bottle itself is not put in
+        Press("e");
+        Press("space");
+        Assert.Same(bottle, p.carrySlotCarryable);
+        Assert.Equal(new[] { I["Bun"], I["Sauce"], I["Sauce"] }, plate.ingredientsInside);
     }
 
     [Fact]
@@ -200,6 +210,17 @@ public class KitchenTests
         Assert.False(progress.gameObject.activeSelf);
         Press("space");
         Assert.Equal("Steak(Clone)", p.carrySlotCarryable.name);
+        // Three slots: the steak and two meats fill them, a third stays in the hand
+        Press("space");
+        for (int i = 0; i < 3; i++)
+        {
+            Go(MeatCrate);
+            Press("space");
+            Go(Monster);
+            Press("space");
+        }
+        Assert.True(Find<Image>("Slot3").enabled);
+        Assert.Equal("Meat(Clone)", p.carrySlotCarryable.name);
     }
 
     [Fact]
@@ -319,7 +340,7 @@ public class KitchenTests
         var guy = Runner.FindAny("Guy(Clone)");
         var start = guy.transform.position;
         Assert.Equal(10f, Math.Abs(start.x), 3);
-        Assert.InRange(start.z, 5f, 7f);
+        Assert.InRange(Math.Abs(start.z - 6), 0.01f, 1f);
         Runner.Run("50");
         Assert.Equal(2f, (guy.transform.position - start).magnitude, 2);
         int frames = 0;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using GARTADOR.Character;
 using GARTADOR.Utility;
 using Sonity;
 using TMPro;
@@ -129,6 +130,12 @@ public class OfficeTests
         Assert.Equal(Vector3.zero, employee.position);
         EngineHost.Step(50);
         Assert.True(employee.position.x > 1);
+        // One set to move from Start
+        Employee late = null;
+        EngineHost.Build(() => late = SceneFields.Set(new GameObject("Late").AddComponent<Employee>(),
+            "targetTransform", Runner.FindAny("EmployeeTarget").transform, "activeType", GARTADOR.Enum.ActiveType.Start));
+        EngineHost.Step(10);
+        Assert.InRange(late.transform.position.x, 1f, 3f);
     }
 
     [Fact]
@@ -163,6 +170,10 @@ public class OfficeTests
     public void O7_Utilities()
     {
         Open();
+        // SetActive on Awake, without delay
+        GameObject hidden = new GameObject("Hidden");
+        hidden.AddComponent<SetActive>();
+        Assert.False(hidden.activeSelf);
         EngineHost.Step(140);
         Assert.True(Runner.FindAny("Tip").activeSelf);
         EngineHost.Step(10);

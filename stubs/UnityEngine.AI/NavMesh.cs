@@ -59,6 +59,12 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         Vector3 target;
         bool hasTarget;
+        float height;
+
+        void Start()
+        {
+            height = transform.position.y;
+        }
 
         public bool SetDestination(Vector3 target)
         {
@@ -67,14 +73,16 @@ namespace UnityEngine.AI
             return true;
         }
 
-        // Walks straight on x/z toward the destination, stopping on it.
+        // Holds its object at its starting height (on the mesh) and walks straight on x/z toward
+        // the destination, stopping on it.
         void Update()
         {
+            Vector3 p = transform.position;
+            transform.position = p = new Vector3(p.x, height, p.z);
             if (!hasTarget)
             {
                 return;
             }
-            Vector3 p = transform.position;
             var d = new Vector3(target.x - p.x, 0, target.z - p.z);
             float step = speed * Time.deltaTime;
             transform.position = d.magnitude <= step ? new Vector3(target.x, p.y, target.z) : p + d.normalized * step;
