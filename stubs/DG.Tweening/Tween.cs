@@ -8,9 +8,7 @@ namespace DG.Tweening
     public enum Ease
     {
         Linear,
-        InQuad,
-        OutQuad,
-        InOutQuad
+        OutQuad
     }
 
     public enum LoopType
@@ -58,8 +56,6 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return x;
-                case Ease.InQuad: return x * x;
-                case Ease.InOutQuad: return x < 0.5f ? 2 * x * x : 1 - 2 * (1 - x) * (1 - x);
                 default: return 1 - (1 - x) * (1 - x);
             }
         }

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> calls = new List<Delegate>();
-        public void RemoveAllListeners() => calls.Clear();
 
         // A copy whose listeners on mapped objects (Instantiate's originals) call the copies instead.
         internal UnityEventBase CloneWith(Func<object, object> map)

@@ -12,9 +12,7 @@ namespace UnityEngine.InputSystem
             this.keys = keys;
         }
 
-        public bool isPressed => keys.Any(EngineHost.Held);
         public bool wasPressedThisFrame => keys.Any(EngineHost.Pressed);
-        public bool wasReleasedThisFrame => keys.Any(EngineHost.Released);
     }
 
     public class Keyboard

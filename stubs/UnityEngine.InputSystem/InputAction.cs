@@ -7,9 +7,7 @@ namespace UnityEngine.InputSystem
     public enum InputActionPhase
     {
         Disabled,
-        Waiting,
         Started,
-        Performed,
         Canceled
     }
 

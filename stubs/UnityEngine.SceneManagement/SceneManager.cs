@@ -4,14 +4,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene
         {
-            buildIndex = EngineHost.sceneIndex,
             name = EngineHost.sceneIndex < 0 ? "" : EngineHost.scenes[EngineHost.sceneIndex].name,
         };
         static int Index(string name) => EngineHost.scenes.FindIndex(s => s.name == name);

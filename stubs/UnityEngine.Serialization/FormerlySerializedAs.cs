@@ -4,6 +4,5 @@ namespace UnityEngine.Serialization
     [System.AttributeUsage(System.AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : System.Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

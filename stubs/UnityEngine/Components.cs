@@ -13,16 +13,13 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Vector3 size = Vector3.one;
-        public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get => material; set => material = value; }
         public Bounds bounds => new Box(transform, Vector3.zero, size).Aabb();
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     // Top-down: screen (x, y) is over (cam.x + (x - 400) / 20, cam.y, cam.z + (y - 300) / 20); rays point down.
@@ -34,7 +31,7 @@ namespace UnityEngine
             new Ray(transform.position + new Vector3((pos.x - 400) / 20, 0, (pos.y - 300) / 20), Vector3.down);
     }
 
-    // Parameters by name or hash; a trigger reads as a bool (GetBool) until reset.
+    // Parameters by name or hash; a trigger reads as a bool (GetBool).
     public class Animator : Behaviour
     {
         readonly Dictionary<int, float> values = new Dictionary<int, float>();
@@ -45,29 +42,20 @@ namespace UnityEngine
 
         public void SetFloat(int id, float value) => values[id] = value;
         public float GetFloat(int id) => values.TryGetValue(id, out float v) ? v : 0;
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public void SetBool(int id, bool value) => SetFloat(id, value ? 1 : 0);
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-        public bool GetBool(int id) => GetFloat(id) != 0;
         public bool GetBool(string name) => GetFloat(name) != 0;
-        public void SetInteger(int id, int value) => SetFloat(id, value);
-        public void SetInteger(string name, int value) => SetFloat(name, value);
-        public int GetInteger(int id) => (int)GetFloat(id);
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetTrigger(int id) => SetBool(id, true);
-        public void SetTrigger(string name) => SetBool(name, true);
-        public void ResetTrigger(string name) => SetBool(name, false);
     }
 
-    // Remembers what it was asked to play (isPlaying, lastPlayed, plays).
+    // Remembers what it was asked to play (isPlaying, lastPlayed).
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
         public bool isPlaying { get; private set; }
         public AudioClip lastPlayed { get; private set; }
-        public int plays { get; private set; }
 
         public void Play()
         {
@@ -75,11 +63,9 @@ namespace UnityEngine
             PlayOneShot(clip);
         }
         public void Pause() => isPlaying = false;
-        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
             lastPlayed = clip;
-            plays++;
         }
     }
 }

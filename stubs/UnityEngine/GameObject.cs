@@ -12,7 +12,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name = "New Game Object", params Type[] components)
         {
@@ -39,14 +38,10 @@ namespace UnityEngine
             comps.Add(c);
         }
 
-        // Adds what [RequireComponent] asks for first; wakes the component at once outside EngineHost.Build.
+        // Wakes the component at once outside EngineHost.Build.
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                r.types.Where(n => n != null && GetComponent(n) == null).ToList().ForEach(n => AddComponent(n));
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (EngineHost.hold == 0 && !asset && activeInHierarchy)
@@ -86,7 +81,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);

@@ -1,6 +1,5 @@
 // Plain stand-in for UnityEngine's vector, quaternion, colour and math types, written for this project.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -8,8 +7,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
@@ -17,7 +14,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -36,8 +32,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public static Vector3 MoveTowards(Vector3 a, Vector3 b, float maxStep) => (b - a).magnitude <= maxStep ? b : a + (b - a).normalized * maxStep;
 
         // Critically damped spring, with the usual approximation of exp.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
@@ -56,7 +50,6 @@ namespace UnityEngine
         }
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -85,7 +78,6 @@ namespace UnityEngine
             Deg(MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y))), Deg(MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z))));
         static float Deg(float r) => (r * Mathf.Rad2Deg + 360) % 360;
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         // Yaw and pitch turn z onto forward, then a roll about it brings y as near to up as it goes.
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
@@ -117,12 +109,9 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1e-44f);
     }
 
     // Seeded by EngineHost.Seed; int max excluded, float max included.
@@ -141,9 +130,6 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
-        public static bool operator ==(Color x, Color y) => x.Equals(y);
-        public static bool operator !=(Color x, Color y) => !x.Equals(y);
         public override bool Equals(object o) => o is Color c && (r, g, b, a) == (c.r, c.g, c.b, c.a);
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
@@ -152,11 +138,9 @@ namespace UnityEngine
     public struct Bounds
     {
         public Vector3 center, extents;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
         public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => Intersects(new Bounds(p, Vector3.zero));
         public bool Intersects(Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
     }
 
@@ -183,31 +167,12 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider.transform;
     }
 
-    // Layers 0-7 are the engine's; any other name gets the next free layer (8, 9 ...) when first asked for.
     public struct LayerMask
     {
-        static readonly List<string> names = new List<string>("Default,TransparentFX,Ignore Raycast,,Water,UI,,".Split(','));
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int NameToLayer(string name)
-        {
-            if (!names.Contains(name))
-            {
-                names.Add(name);
-            }
-            return names.IndexOf(name);
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            Array.ForEach(layerNames, n => m |= 1 << NameToLayer(n));
-            return m;
-        }
     }
 }

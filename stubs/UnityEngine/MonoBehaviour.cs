@@ -21,7 +21,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine) => routine.done = true;
         public void StopAllCoroutines() => EngineHost.coroutines.ForEach(c => c.done |= c.owner == this);
         public static void print(object message) => Debug.Log(message);
     }

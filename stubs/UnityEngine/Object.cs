@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => EngineHost.Destroy(obj);
 
-        public static Object Instantiate(Object original) => Clone(original, null, null);
         public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, (position, rotation));
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, (position, rotation));
@@ -173,8 +172,6 @@ namespace UnityEngine
         {
             var o = (ScriptableObject)Activator.CreateInstance(type, true);
             o.name = "";
-            EngineHost.Send(o, "Awake");
-            EngineHost.Send(o, "OnEnable");
             return o;
         }
     }
@@ -186,10 +183,4 @@ namespace UnityEngine
     public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
-    {
-        public Type[] types;
-        public RequireComponent(params Type[] types) { this.types = types; }
-    }
 }

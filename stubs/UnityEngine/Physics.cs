@@ -5,32 +5,30 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
+    public enum ForceMode { Force, Impulse, VelocityChange }
 
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeAll = 126 }
 
     public class Rigidbody : Component
     {
         public float mass = 1;
-        public bool isKinematic, useGravity = true;
         public RigidbodyConstraints constraints;
         Vector3 v, added;
         public Vector3 velocity { get => v; set => v = value; }
-        public Vector3 linearVelocity { get => v; set => v = value; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // As in the engine, forces wait for the next physics step, so a velocity set in FixedUpdate keeps them.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
             added += mode == ForceMode.VelocityChange ? force : mode == ForceMode.Impulse ? force / mass
-                : mode == ForceMode.Force ? force / mass * Time.fixedDeltaTime : force * Time.fixedDeltaTime;
+                : force / mass * Time.fixedDeltaTime;
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(rotation * force, mode);
 
         internal void Move()
         {
             (v, added) = (v + added, Vector3.zero);
-            if (!isKinematic && (constraints & RigidbodyConstraints.FreezePosition) == 0)
+            if ((constraints & RigidbodyConstraints.FreezePosition) == 0)
             {
                 position += v * Time.deltaTime;
             }
@@ -53,8 +51,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     // A box in world space: centre c, unit axes a, half sizes h.
@@ -113,18 +109,16 @@ namespace UnityEngine
             return found.Length;
         }
 
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Linecast(start, end, out _, layerMask);
-
         // The nearest box the segment enters, leaving out boxes that hold the start point.
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
         {
             var hit = Colliders(layerMask).Where(c => c.box.SqrDistance(start) > 0).Select(c => (c, t: c.box.Enter(start, end)))
                 .Where(x => x.t >= 0).OrderBy(x => x.t).FirstOrDefault();
-            hitInfo = new RaycastHit { collider = hit.c, point = start + (end - start) * hit.t, distance = (end - start).magnitude * hit.t };
+            hitInfo = new RaycastHit { collider = hit.c };
             return hit.c != null;
         }
 
-        // Moves the bodies, then tells both objects of each pair of boxes that meet, stay or part.
+        // Moves the bodies, then tells both objects of each pair of boxes that meet, and of each solid pair that stays.
         internal static void Step()
         {
             foreach (Rigidbody r in EngineHost.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<Rigidbody>()).ToArray())
@@ -150,11 +144,10 @@ namespace UnityEngine
             foreach (var (pair, trigger) in contacts.ToArray())
             {
                 bool known = old.TryGetValue(pair, out bool was) && was == trigger;
-                Tell(pair, trigger, trigger ? (known ? "OnTriggerStay" : "OnTriggerEnter") : known ? "OnCollisionStay" : "OnCollisionEnter");
-            }
-            foreach (var (pair, trigger) in old.Where(p => !contacts.TryGetValue(p.Key, out bool t) || t != p.Value))
-            {
-                Tell(pair, trigger, trigger ? "OnTriggerExit" : "OnCollisionExit");
+                if (!(trigger && known))
+                {
+                    Tell(pair, trigger, trigger ? "OnTriggerEnter" : known ? "OnCollisionStay" : "OnCollisionEnter");
+                }
             }
         }
 

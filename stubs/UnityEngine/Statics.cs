@@ -7,9 +7,8 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double t, ut;
+        internal static double t;
         public static float time => (float)t;
-        public static float unscaledTime => (float)ut;
         public static float deltaTime => EngineHost.FrameTime * timeScale;
         public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float fixedDeltaTime => EngineHost.FrameTime;
@@ -20,12 +19,11 @@ namespace UnityEngine
         {
             frameCount++;
             t += 0.02 * timeScale;
-            ut += 0.02;
         }
 
         internal static void Reset()
         {
-            t = ut = frameCount = 0;
+            t = frameCount = 0;
             timeScale = 1;
         }
     }
@@ -41,7 +39,6 @@ namespace UnityEngine
         public static float GetAxisRaw(string axisName) => (EngineHost.Held(keys[axisName].Split(' ')[0]) ? 1 : 0) - (EngineHost.Held(keys[axisName].Split(' ')[1]) ? 1 : 0);
         public static bool GetButton(string buttonName) => EngineHost.Held(keys[buttonName]);
         public static bool GetButtonDown(string buttonName) => EngineHost.Pressed(keys[buttonName]);
-        public static bool GetButtonUp(string buttonName) => EngineHost.Released(keys[buttonName]);
         public static Vector3 mousePosition => EngineHost.MousePosition;
     }
 
@@ -49,7 +46,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message, Object context = null) => Console.WriteLine(message ?? "Null");
-        public static void LogWarning(object message, Object context = null) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message, Object context = null) => Console.WriteLine("Error: " + message);
     }
 
@@ -65,13 +61,9 @@ namespace UnityEngine
         static T Get<T>(string key, T otherwise) => prefs.TryGetValue(key, out var v) && v is T t ? t : otherwise;
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetFloat(string key, float value) => prefs[key] = value;
-        public static void SetString(string key, string value) => prefs[key] = value;
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteAll() => prefs.Clear();
-        public static void Save() { }
     }
 
     // The assets registered with EngineHost.Asset; paths compared without regard to case.

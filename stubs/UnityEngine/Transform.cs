@@ -26,8 +26,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => p == null ? localScale : Vector3.Scale(p.lossyScale, localScale);
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 v)
         {
@@ -66,7 +64,6 @@ namespace UnityEngine
         // A child by name, or by a path "a/b".
         public Transform Find(string n) => n.Split('/').Aggregate(this, (t, part) => t?.children.FirstOrDefault(c => c.name == part));
 
-        public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
