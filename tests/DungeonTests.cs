@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -25,22 +24,6 @@ public class DungeonTests
     }
 
     static string Scene => SceneManager.GetActiveScene().name;
-
-    static string Output(Action act)
-    {
-        TextWriter old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        return w.ToString();
-    }
 
     // The generated rooms by their Room(x,z) cell.
     static Dictionary<(int x, int z), GameObject> Rooms()
@@ -86,7 +69,7 @@ public class DungeonTests
         Assert.Equal("Victory", Scene);
         Runner.Run("1 click=Main_Menu");
         Assert.Equal("MainMenu", Scene);
-        Assert.Contains("Application.Quit", Output(() => Runner.Run("1 click=Quit")));
+        Assert.Contains("Application.Quit", Printed.By(() => Runner.Run("1 click=Quit")));
     }
 
     [Fact]
@@ -112,7 +95,7 @@ public class DungeonTests
     public void D3_DungeonGeneration()
     {
         GameObject player = null;
-        string log = Output(() => player = Play(3));
+        string log = Printed.By(() => player = Play(3));
         Assert.Contains("Layout Map", log);
         Assert.DoesNotContain("Error", log);
         var rooms = Rooms();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -399,18 +398,7 @@ public class KitchenTests
     {
         Kitchen();
         UnityEngine.Object.Instantiate(I["Bun"].prefab, new Vector3(Window, 1, 0), Quaternion.identity);
-        var log = new StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            Runner.Run("1");
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        Assert.Contains("Bun(Clone)", log.ToString().Split(Environment.NewLine));
+        Assert.Contains("Bun(Clone)", Printed.By(() => Runner.Run("1")).Split(Environment.NewLine));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GARTADOR.Character;
 using GARTADOR.Utility;
@@ -179,18 +178,7 @@ public class OfficeTests
         EngineHost.Step(10);
         Assert.False(Runner.FindAny("Tip").activeSelf);
 
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Runner.Run("1 click=Quit");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("Application.Quit called", output.ToString());
+        Assert.Contains("Application.Quit called", Printed.By(() => Runner.Run("1 click=Quit")));
 
         GameObject manager = Runner.FindAny("GameManager");
         Runner.Run("1 click=Load");
