@@ -81,7 +81,10 @@ public class PlayerActionDetector : MonoBehaviour
             {
                 if (potentialCarryable != null && potentialCarryable.TryGetComponent<Carryable>(out var carryable))
                 {
-                    carryable?.MarkAsCurrent();
+                    if (!currentCarryable.IsUnityNull())
+                    {
+                        currentCarryable.UnmarkAsCurrent();
+                    }
 
                     currentCarryable = carryable;
                     currentCarryable.MarkAsCurrent();

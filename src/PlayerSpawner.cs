@@ -30,7 +30,10 @@ public class PlayerSpawner : MonoBehaviour
         Debug.Log("Spawning Player at position of index: " + spawnerIndex, player.gameObject);
         // Each join consumes one prefab so each player gets the next prefab in turn; once the list
         // is empty the last assigned prefab stays in use.
-        prefabs.RemoveAt(0);
+        if (prefabs.Count > 0)
+        {
+            prefabs.RemoveAt(0);
+        }
 
         if (prefabs.Count > 0)
         {

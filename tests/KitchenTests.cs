@@ -75,9 +75,10 @@ public class KitchenTests
     public void K2_PlayersJoining()
     {
         Kitchen();
-        Runner.Run("1 join join join");
-        Assert.Equal(new[] { P1, "Player2(Clone)", "Player2(Clone)" }, PlayerInput.all.Select(p => p.name));
-        Assert.Equal(new[] { new Vector3(0, 0, -4), new Vector3(2, 0, -4), new Vector3(0, 0, -4) }, PlayerInput.all.Select(p => p.transform.position));
+        // Up to four players; once the prefabs run out the last one is reused
+        Assert.DoesNotContain("Error", Printed.By(() => Runner.Run("1 join join join join")));
+        Assert.Equal(new[] { P1, "Player2(Clone)", "Player2(Clone)", "Player2(Clone)" }, PlayerInput.all.Select(p => p.name));
+        Assert.Equal(new[] { new Vector3(0, 0, -4), new Vector3(2, 0, -4), new Vector3(0, 0, -4), new Vector3(2, 0, -4) }, PlayerInput.all.Select(p => p.transform.position));
     }
 
     [Fact]
@@ -87,7 +88,8 @@ public class KitchenTests
         Go(Table2);
         Assert.Equal("Table2", p.currentActionable.name);
         Assert.True(Marked(p.currentActionable));
-        Assert.Equal("Bottle", p.currentCarryable.name);
+        var bottle = p.currentCarryable;
+        Assert.Equal("Bottle", bottle.name);
         // Of several in reach the nearest is taken, whichever came first
         var bun = I["Bun"].prefab;
         UnityEngine.Object.Instantiate(bun, new Vector3(Table2, 0, -2.6f), Quaternion.identity);
@@ -99,6 +101,7 @@ public class KitchenTests
         Runner.Run("3");
         Assert.Same(bun, p.currentCarryable);
         Assert.True(Marked(bun));
+        Assert.False(Marked(bottle));
         // A passer-by is selected empty-handed, not while carrying
         var guy = Runner.FindAny("Guy(Clone)");
         NextTo(guy);
