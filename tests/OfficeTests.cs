@@ -213,6 +213,12 @@ public class OfficeTests
         Assert.False(Get<AudioSource>("BGM").isPlaying);
         Assert.True(Get<Animator>("Player").GetBool("摸鱼成功"));
         Assert.Equal(0, Get<Animator>("Boss").speed);
+        // The reset event after a win: the boss turns again and the new round can be won.
+        EngineHost.Hold();
+        OfficeScenes.ResetRound.Raise();
+        StepUntil(() => BossTurning, 200);
+        SlackSafely(() => OfficeScenes.Won.Value);
+        Assert.Equal(2, wins);
 
         // Caught: starting to slack while the boss looks; letting go then does not hide it.
         Open();

@@ -16,5 +16,11 @@ public class PlayerControl
             Happy.Enable();
             Pause.Enable();
         }
+
+        public void Disable()
+        {
+            Happy.Disable();
+            Pause.Disable();
+        }
     }
 }

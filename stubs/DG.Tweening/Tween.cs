@@ -93,6 +93,11 @@ namespace DG.Tweening
         {
         }
 
+        public void Kill()
+        {
+            running.Remove(this);
+        }
+
         public void Restart()
         {
             if (running.Contains(this))

@@ -24,9 +24,6 @@ namespace Obvious.Soap
                 OnValueChanged?.Invoke(value);
             }
         }
-
-        // A variable reads as its value where a T is expected.
-        public static implicit operator T(ScriptableVariable<T> variable) => variable.Value;
     }
 
     public class BoolVariable : ScriptableVariable<bool>

@@ -38,6 +38,11 @@ namespace UnityTimer
             paused = true;
         }
 
+        public void Resume()
+        {
+            paused = false;
+        }
+
         static void Tick()
         {
             foreach (Timer t in timers.ToArray())

@@ -237,7 +237,7 @@ namespace GARTADOR.Manager
         private void Float_快乐数值_OnValueChanged(float callback)
         {
             // Bool_摸鱼成功 latches the win so further tween updates at or above the max do not raise
-            // the event again. It is never set back to false in this class.
+            // the event again. The reset event sets it back to false.
             if (Bool_摸鱼成功.Value)
             {
                 return;
@@ -256,7 +256,7 @@ namespace GARTADOR.Manager
         private void Event_摸鱼成功_OnRaised()
         {
             m_Text_文案.text = str_胜利文案;
-            happyTweener.Pause();
+            happyTweener.Kill();
             // Nulling the tween here means any later Play/Pause on it before ResetHappyTweener
             // runs will hit a null reference.
             happyTweener = null;
@@ -274,7 +274,7 @@ namespace GARTADOR.Manager
         private void Event_摸鱼失败_OnRaised()
         {
             m_Text_文案.text = str_被抓文案;
-            happyTweener.Pause();
+            happyTweener.Kill();
             happyTweener = null;
             SwitchCountDownStatus(true);
             m_BossAnimator.SetBool(hash_老板发现摸鱼, true);
@@ -313,8 +313,13 @@ namespace GARTADOR.Manager
         {
             countdownTweener.Restart();
             Int_游戏倒计时.Value = MaxWorkTime;
+            Bool_摸鱼成功.Value = false;
             Float_快乐数值.Value = 0;
+            happyTweener?.Kill();
             ResetHappyTweener();
+            // Undoes StopBossLater after a win.
+            bossTimer.Resume();
+            m_BossAnimator.speed = 1f;
             m_BossAnimator.SetBool(hash_老板发现摸鱼, false);
             m_PlayerAnimator.SetBool(hash_摸鱼成功, false);
             m_BGMAudioSource.Play();

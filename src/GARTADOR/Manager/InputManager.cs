@@ -56,10 +56,14 @@ namespace GARTADOR.Manager
 			InputActions.GamePlay.Pause.started -= Pause_started;
 		}
 
+		private void OnDestroy()
+		{
+			InputActions.GamePlay.Disable();
+		}
+
 		private void Happy_started(UnityEngine.InputSystem.InputAction.CallbackContext callback)
 		{
-			// Bool_老板回头 reads as its Value here, through Soap's implicit conversion.
-			if (Bool_玩家摸鱼.Value && Bool_老板回头)
+			if (Bool_玩家摸鱼.Value && Bool_老板回头.Value)
 			{
 				return;
 			}
@@ -71,7 +75,7 @@ namespace GARTADOR.Manager
 		{
 			// The sound stops on key release even when the early return below keeps slacking set.
 			m_AudioSource.Pause();
-			if (Bool_玩家摸鱼.Value && Bool_老板回头)
+			if (Bool_玩家摸鱼.Value && Bool_老板回头.Value)
 			{
 				return;
 			}
