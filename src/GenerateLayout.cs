@@ -175,7 +175,7 @@ public class GenerateLayout : MonoBehaviour
             for (int j = 0; j < generatedRooms.Count && !roomPlaced; j++)
             {
                 // j can only iterate for as long as j is less than the number of generated rooms in the list
-                roomIndex = generatedRooms[j];
+                roomIndex = new int[] { generatedRooms[j][0], generatedRooms[j][1] };
                 // A branch is one room further from the exit, e.g. off a room at 2 it gets 3.
                 int distance = exitDistance[roomIndex[0], roomIndex[1]] + 1;
                 ShuffleDirections(directions);
@@ -230,7 +230,7 @@ public class GenerateLayout : MonoBehaviour
 
         for (int i = 0; i < generatedRooms.Count && !roomPlaced; i++) // For all rooms in the layout
         {
-            roomIndex = generatedRooms[i];
+            roomIndex = new int[] { generatedRooms[i][0], generatedRooms[i][1] };
 
             int distance = exitDistance[roomIndex[0], roomIndex[1]] + 1;
 
@@ -423,6 +423,8 @@ public class GenerateLayout : MonoBehaviour
 
                                         // Reset the room orientation after storing invalid exits.
                                         // Rotate the invalid exits in the opposite direction the room was rotated.
+                                        // The +x wall is held first, as the +z wall takes its name.
+                                        Transform exitRight = room.transform.Find("InvalidExit[1,0]");
                                         if (invalidExits.Contains("InvalidExit[0,1]"))
                                         {
                                             // A +90° turn about Y carries +z to +x, +x to -z, -z
@@ -440,7 +442,7 @@ public class GenerateLayout : MonoBehaviour
                                         }
                                         if (invalidExits.Contains("InvalidExit[1,0]"))
                                         {
-                                            room.transform.Find("InvalidExit[1,0]").name = "InvalidExit[0,-1]";
+                                            exitRight.name = "InvalidExit[0,-1]";
                                         }
                                         invalidExits.Clear();
 

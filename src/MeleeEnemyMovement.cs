@@ -99,10 +99,10 @@ public class MeleeEnemyMovement : MonoBehaviour
             agent.SetDestination(patrolPoint);
         }
 
-        // Unity's Vector3 == compares approximately, so a new point is picked only once the enemy
-        // stands almost exactly on this one. The point keeps the enemy's own height, so only x and
-        // z decide arrival.
-        if (transform.position == patrolPoint)
+        // A new point is picked once the enemy has reached this one. The agent halts within its
+        // stopping distance and the point keeps the enemy's own height, so only x and z decide
+        // arrival, with half a unit to spare.
+        if (Vector3.Distance(new Vector3(transform.position.x, patrolPoint.y, transform.position.z), patrolPoint) <= agent.stoppingDistance + 0.5f)
         {
             isPointSet = false;
         }

@@ -109,7 +109,7 @@ public class RangedEnemyMovement : MonoBehaviour
             agent.SetDestination(patrolPoint);
         }
 
-        if (transform.position == patrolPoint)
+        if (Vector3.Distance(new Vector3(transform.position.x, patrolPoint.y, transform.position.z), patrolPoint) <= agent.stoppingDistance + 0.5f)
         {
             isPointSet = false;
         }

@@ -31,7 +31,7 @@ public class RoomContents : MonoBehaviour
     {
         _transform = GetComponent<Transform>();
         _renderer = GetComponent<Renderer>();
-        _material = GetComponent<Material>();
+        _material = _renderer.material;
         boundX = _renderer.bounds.extents.x;
         boundZ = _renderer.bounds.extents.z;
         enemyTypes = Resources.LoadAll("Enemies");

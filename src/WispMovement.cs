@@ -41,9 +41,9 @@ public class WispMovement : MonoBehaviour
             agent.SetDestination(patrolPoint);
         }
 
-        // Unity's Vector3 == counts points within about 1e-5 as equal; patrolPoint keeps the
-        // wisp's height, so only x and z must match.
-        if (transform.position == patrolPoint)
+        // The agent halts within its stopping distance and patrolPoint keeps the wisp's height,
+        // so arrival is judged on x and z, with half a unit to spare.
+        if (Vector3.Distance(new Vector3(transform.position.x, patrolPoint.y, transform.position.z), patrolPoint) <= agent.stoppingDistance + 0.5f)
         {
             isPointSet = false;
         }

@@ -54,6 +54,20 @@ public class DungeonTests
 
     static string LastSound() => GameObject.FindWithTag("Audio Manager").GetComponent<AudioSource>().lastPlayed.name;
 
+    // Spawned in the room farthest from the player and halting short of each patrol point (stopping
+    // distance 0.5), the enemy still moves on to the next.
+    static void KeepsPatrolling(string path, GameObject player)
+    {
+        Vector3 far = Rooms().Values.Select(r => r.transform.position).OrderBy(p => Vector3.Distance(p, player.transform.position)).Last();
+        GameObject enemy = Spawn(path, far + Vector3.up);
+        enemy.GetComponent<NavMeshAgent>().stoppingDistance = 0.5f;
+        Runner.Run("150");
+        Vector3 later = enemy.transform.position;
+        Runner.Run("50");
+        Assert.NotEqual(later, enemy.transform.position);
+        UnityEngine.Object.Destroy(enemy);
+    }
+
     [Fact]
     public void D1_MenusAndSceneFlow()
     {
@@ -214,6 +228,7 @@ public class DungeonTests
     public void D6_MeleeEnemy()
     {
         GameObject player = Play();
+        KeepsPatrolling("Enemies/Melee Enemy", player);
         Vector3 at = player.transform.position, off = at + new Vector3(-14, 0, 0);
         // Far off the nav mesh it finds no patrol point, so beyond detectionRange it stands still.
         GameObject enemy = Spawn("Enemies/Melee Enemy", off);
@@ -238,6 +253,7 @@ public class DungeonTests
     public void D7_RangedEnemy()
     {
         GameObject player = Play();
+        KeepsPatrolling("Enemies/Ranged Enemy", player);
         Vector3 at = player.transform.position;
         // A layer-8 wall in the line holds its fire; once the wall is gone it shoots.
         GameObject enemy = Spawn("Enemies/Ranged Enemy", at + new Vector3(0, 0, 5)), wall = Spawn("BlockedPath", at + new Vector3(0, 0, 2.5f));
@@ -276,6 +292,7 @@ public class DungeonTests
     public void D8_Wisp()
     {
         GameObject player = Play();
+        KeepsPatrolling("Enemies/Wisp", player);
         GenerateLayout layout = GameObject.Find("Layout").GetComponent<GenerateLayout>();
         GameObject wisp = Spawn("Enemies/Wisp", player.transform.position + new Vector3(4, 0, 4));
         layout.enemyCount = 1;
@@ -370,6 +387,7 @@ public class DungeonTests
     [Fact]
     public void LayoutRules()
     {
+        int chainRoomsWithTwoBranches = 0;
         for (int seed = 1; seed <= 12; seed++)
         {
             Play(seed);
@@ -391,6 +409,12 @@ public class DungeonTests
             Assert.Equal(rooms.Count - 1, rooms.Keys.Sum(c => Near(rooms, c).Count) / 2);
             Assert.Equal(DungeonScenes.RoomsToExit, dist[start]);
             Assert.True(dist[Cell(rooms, 4)] >= DungeonScenes.KeyDistance);
+            var chain = new List<(int x, int z)> { start };
+            while (chain[^1] != boss)
+            {
+                chain.Add(Near(rooms, chain[^1]).First(n => dist[n] == dist[chain[^1]] - 1));
+            }
+            chainRoomsWithTwoBranches += chain.Count(c => Near(rooms, c).Count(n => dist[n] == dist[c] + 1 && !chain.Contains(n)) == 2);
 
             // The boss room has one entrance and the locked door stands in it.
             (int x, int z) door = Assert.Single(Near(rooms, boss));
@@ -404,10 +428,12 @@ public class DungeonTests
                 var walls = room.transform.Cast<Transform>().Where(t => t.name.StartsWith("InvalidExit")).ToList();
                 var sides = walls.Select(w => w.position - room.transform.position)
                     .Select(d => Math.Abs(d.x) > Math.Abs(d.z) ? (Math.Sign(d.x), 0) : (0, Math.Sign(d.z))).ToList();
-                Assert.Equal(sides.Select(s => "InvalidExit[" + s.Item1 + "," + s.Item2 + "]").OrderBy(n => n), walls.Select(w => w.name).OrderBy(n => n));
+                Assert.Equal(sides.Select(s => "InvalidExit[" + s.Item1 + "," + s.Item2 + "]"), walls.Select(w => w.name));
                 Assert.DoesNotContain(sides, s => rooms.ContainsKey((c.x + s.Item1, c.z + s.Item2)));
             }
         }
+        // A room that took a branch stays in the list, so for some seeds a chain room takes two.
+        Assert.True(chainRoomsWithTwoBranches > 0);
     }
 
     [Fact]

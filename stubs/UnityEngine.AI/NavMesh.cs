@@ -56,7 +56,7 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f;
+        public float speed = 3.5f, stoppingDistance;
         Vector3 target;
         bool hasTarget;
         float height;
@@ -74,7 +74,7 @@ namespace UnityEngine.AI
         }
 
         // Holds its object at its starting height (on the mesh) and walks straight on x/z toward
-        // the destination, stopping on it.
+        // the destination, stopping on it or within stoppingDistance of it.
         void Update()
         {
             Vector3 p = transform.position;
@@ -84,6 +84,10 @@ namespace UnityEngine.AI
                 return;
             }
             var d = new Vector3(target.x - p.x, 0, target.z - p.z);
+            if (d.magnitude <= stoppingDistance)
+            {
+                return;
+            }
             float step = speed * Time.deltaTime;
             transform.position = d.magnitude <= step ? new Vector3(target.x, p.y, target.z) : p + d.normalized * step;
         }

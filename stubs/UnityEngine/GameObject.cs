@@ -51,7 +51,9 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
+        // Only components and interfaces can be asked for, as in the engine.
+        public T GetComponent<T>() => typeof(Component).IsAssignableFrom(typeof(T)) || typeof(T).IsInterface ? comps.OfType<T>().FirstOrDefault()
+            : throw new ArgumentException("GetComponent requires that the requested component '" + typeof(T).Name + "' derives from MonoBehaviour or Component or is an interface.");
         public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
         public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
