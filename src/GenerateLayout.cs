@@ -12,13 +12,13 @@ public class GenerateLayout : MonoBehaviour
     // 3 = Boss Room
     // 4 = Key Room
     // ... = Any Number = Room_
-    private int[,] layout = new int[15, 15];
+    private int[,] layout = new int[layoutMaxSize, layoutMaxSize];
     /// <summary>
     /// Rooms still to pass before the boss: the start holds numRoomsToExit, the boss cell 0, and
     /// branches hold their parent's value plus 1.
     /// </summary>
-    private int[,] exitDistance = new int[15, 15];
-    private int[,] roomTypes = new int[15,15];
+    private int[,] exitDistance = new int[layoutMaxSize, layoutMaxSize];
+    private int[,] roomTypes = new int[layoutMaxSize, layoutMaxSize];
     /// <summary>
     /// Shuffled in place during generation; the path pass relies on this up, right, down, left
     /// order, which is why it is reassigned before building paths.
@@ -34,16 +34,16 @@ public class GenerateLayout : MonoBehaviour
     private int[] roomIndex = new int[] { 7, 7 };
 
     // Determined by widest x-dimension room in column
-    private int[] columnWidth = new int[15];
+    private int[] columnWidth = new int[layoutMaxSize];
 
     // Determined by widest z-dimension room in row
-    private int[] rowHeight = new int[15];
+    private int[] rowHeight = new int[layoutMaxSize];
 
     // Distance from X-axis between room
-    private int[] columnOffset = new int[15];
+    private int[] columnOffset = new int[layoutMaxSize];
 
     // Distance from Z-axis between room
-    private int[] rowOffset = new int[15];
+    private int[] rowOffset = new int[layoutMaxSize];
 
     // Global "Rule" variables
 
@@ -66,9 +66,6 @@ public class GenerateLayout : MonoBehaviour
         "DO NOT set higher or same as numRoomsToExit")]
     [SerializeField] private int minDistanceKeyExit;
     
-    /// <summary>
-    /// Must equal the 15x15 size of the grids above.
-    /// </summary>
     private const int layoutMaxSize = 15;
 
     // Rooms can only be separated from other rooms by exactly 1 room (e.g. roomSpacing for 1 = [currRoomIndex, 0]),
