@@ -347,7 +347,7 @@ public class GenerateLayout : MonoBehaviour
                     if (layout[roomIndex[0], roomIndex[1]] == 3)
                     {
                         // Negative types mark special rooms (-1 boss, -2 start, -3 key);
-                        // RoomData.setExits reads these codes later.
+                        // RoomData.getExit reads these codes later.
                         roomTypes[roomIndex[0], roomIndex[1]] = -1;
                         room = Instantiate(Resources.Load("BossRoom/Room", typeof(GameObject)), new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0), _roomsTransform) as GameObject;
 
@@ -480,14 +480,14 @@ public class GenerateLayout : MonoBehaviour
 
                 // World-space size after rotation, truncated to int; each column keeps its widest
                 // room and each row its deepest, e.g. 20.6 and 18 give 20.
-                Vector3 roomExtents = room.GetComponent<Renderer>().bounds.size;
-                if (roomExtents[0] > columnWidth[roomIndex[0]])
+                Vector3 roomSize = room.GetComponent<Renderer>().bounds.size;
+                if (roomSize[0] > columnWidth[roomIndex[0]])
                 {
-                    columnWidth[roomIndex[0]] = (int)roomExtents[0];
+                    columnWidth[roomIndex[0]] = (int)roomSize[0];
                 }
-                if (roomExtents[2] > rowHeight[roomIndex[1]])
+                if (roomSize[2] > rowHeight[roomIndex[1]])
                 {
-                    rowHeight[roomIndex[1]] = (int)roomExtents[2];
+                    rowHeight[roomIndex[1]] = (int)roomSize[2];
                 }
             }
 
@@ -561,8 +561,8 @@ public class GenerateLayout : MonoBehaviour
                             GameObject adjacentRoom = GameObject.Find("Room(" + roomIndex[0].ToString() + "," + roomIndex[1].ToString() + ")");
                             // (j + 2) % 4 is the opposite side, e.g. j = 1 (right) gives 3 (left),
                             // the neighbour's side facing back.
-                            int[] adjacentPos = roomData.setExits(roomTypes[roomIndex[0], roomIndex[1]], (j + 2) % 4);
-                            // The exit offset from setExits is made absolute, rounded to whole
+                            int[] adjacentPos = roomData.getExit(roomTypes[roomIndex[0], roomIndex[1]], (j + 2) % 4);
+                            // The exit offset from getExit is made absolute, rounded to whole
                             // units by Convert.ToInt32.
                             adjacentPos[0] += System.Convert.ToInt32(adjacentRoom.transform.position.x);
                             adjacentPos[1] += System.Convert.ToInt32(adjacentRoom.transform.position.z);
@@ -572,7 +572,7 @@ public class GenerateLayout : MonoBehaviour
                             roomIndex[1] -= directions[j, 1];
 
                             GameObject currentRoom = GameObject.Find("Room(" + roomIndex[0].ToString() + "," + roomIndex[1].ToString() + ")");
-                            int[] currentPos = roomData.setExits(roomTypes[roomIndex[0], roomIndex[1]], j);
+                            int[] currentPos = roomData.getExit(roomTypes[roomIndex[0], roomIndex[1]], j);
                             currentPos[0] += System.Convert.ToInt32(currentRoom.transform.position.x);
                             currentPos[1] += System.Convert.ToInt32(currentRoom.transform.position.z);
 

@@ -117,10 +117,10 @@ public class RangedEnemyMovement : MonoBehaviour
 
     private void SetPatrolPoint()
     {
-        float x = Random.Range(-patrolDistance, patrolDistance);
         float z = Random.Range(-patrolDistance, patrolDistance);
+        float x = Random.Range(-patrolDistance, patrolDistance);
 
-        if(NavMesh.SamplePosition(new Vector3(transform.position.x + z, transform.position.y,transform.position.z +x), out NavMeshHit hit, 1f, NavMesh.AllAreas))
+        if(NavMesh.SamplePosition(new Vector3(transform.position.x + x, transform.position.y,transform.position.z +z), out NavMeshHit hit, 1f, NavMesh.AllAreas))
         {
             patrolPoint = new Vector3(hit.position.x, transform.position.y, hit.position.z);
             isPointSet = true;

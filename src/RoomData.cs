@@ -74,7 +74,7 @@ public class RoomData : MonoBehaviour
     /// Direction must be 0 to 3. Special types return on the first loop pass, so they need at least
     /// one loaded shape. Any other type logs an error and returns null.
     /// </summary>
-    public int[] setExits(int type, int direction)
+    public int[] getExit(int type, int direction)
     {
         for (int i = 0; i < roomShapes.Count; i++)
         {
