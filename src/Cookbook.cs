@@ -58,7 +58,7 @@ public class Cookbook : ScriptableObject
             if (ingredients.Count != recipe.ingredients.Length)
                 continue;
             var copyArray = new List<Ingredient>(recipe.ingredients);
-            var usableIngredientsArray = new List<Ingredient>(ingredients.ToArray());
+            var usableIngredientsArray = new List<Ingredient>(ingredients);
             do
             {
                 // Remove takes out one instance, so duplicates count: a recipe needing two of an

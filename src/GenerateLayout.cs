@@ -736,7 +736,7 @@ public class GenerateLayout : MonoBehaviour
             if (randomEntry != ((list.Count - 1) - i))
             {
                 temp = list[randomEntry];
-                list[randomEntry] = list[(list.Count - 1) - i]; ;
+                list[randomEntry] = list[(list.Count - 1) - i];
                 list[(list.Count - 1) - i] = temp;
             }
         }
