@@ -69,7 +69,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D1_MenusAndSceneFlow()
+    public void MenusAndSceneFlow()
     {
         EngineHost.Reset();
         DungeonScenes.Register();
@@ -87,7 +87,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D2_SoundSettings()
+    public void SoundSettings()
     {
         PlayerPrefs.DeleteAll();
         EngineHost.Reset();
@@ -106,7 +106,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D3_DungeonGeneration()
+    public void DungeonGeneration()
     {
         GameObject player = null;
         string log = Printed.By(() => player = Play(3));
@@ -146,7 +146,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D4_PlayerControls()
+    public void PlayerControls()
     {
         GameObject player = Play();
         Transform camera = Camera.main.transform;
@@ -188,7 +188,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D5_EnteringARoom()
+    public void EnteringARoom()
     {
         GameObject player = Play(2);
         var rooms = Rooms();
@@ -225,7 +225,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D6_MeleeEnemy()
+    public void MeleeEnemy()
     {
         GameObject player = Play();
         KeepsPatrolling("Enemies/Melee Enemy", player);
@@ -250,7 +250,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D7_RangedEnemy()
+    public void RangedEnemy()
     {
         GameObject player = Play();
         KeepsPatrolling("Enemies/Ranged Enemy", player);
@@ -289,7 +289,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D8_Wisp()
+    public void Wisp()
     {
         GameObject player = Play();
         KeepsPatrolling("Enemies/Wisp", player);
@@ -308,7 +308,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D9_HealthAndDeath()
+    public void HealthAndDeath()
     {
         GameObject player = Play();
         GenerateLayout layout = GameObject.Find("Layout").GetComponent<GenerateLayout>();
@@ -337,7 +337,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D10_KeyLockedDoorGoal()
+    public void KeyLockedDoorGoal()
     {
         GameObject player = Play(4);
         PlayerCollision collision = player.GetComponent<PlayerCollision>();
@@ -371,7 +371,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D11_Helpers()
+    public void Helpers()
     {
         Play();
         Runner.Run("1");

@@ -55,7 +55,7 @@ public class KitchenTests
     static string Score => Find<TMP_Text>("Score").text;
 
     [Fact]
-    public void K1_Splash()
+    public void Splash()
     {
         EngineHost.Reset();
         KitchenScenes.Register();
@@ -72,7 +72,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K2_PlayersJoining()
+    public void PlayersJoining()
     {
         Kitchen();
         // Up to four players; once the prefabs run out the last one is reused
@@ -82,7 +82,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K3_Selecting()
+    public void Selecting()
     {
         var p = OnePlayer();
         Go(Table2);
@@ -116,7 +116,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K4_Carrying()
+    public void Carrying()
     {
         var p = OnePlayer();
         var window = Find<Actionable>("Window");
@@ -147,7 +147,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K5_Containers()
+    public void Containers()
     {
         var p = OnePlayer();
         Go(PlateStack);
@@ -177,7 +177,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K6_Create()
+    public void Create()
     {
         var p = OnePlayer();
         Go(BunCrate);
@@ -188,7 +188,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K7_Swallow()
+    public void Swallow()
     {
         var p = OnePlayer();
         var monster = Find<Actionable>("Monster");
@@ -226,7 +226,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K8_Eat()
+    public void Eat()
     {
         var p = OnePlayer();
         Go(BunCrate);
@@ -238,7 +238,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K9_Kill()
+    public void Kill()
     {
         var p = OnePlayer();
         var guy = Runner.FindAny("Guy(Clone)");
@@ -254,7 +254,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K10_Throw()
+    public void Throw()
     {
         var p = OnePlayer();
         Go(BunCrate);
@@ -272,7 +272,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K11_Orders()
+    public void Orders()
     {
         var p = OnePlayer();
         Runner.Run("55");
@@ -298,7 +298,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K12_CookbookRules()
+    public void CookbookRules()
     {
         Kitchen();
         var book = KitchenScenes.Cookbook;
@@ -313,7 +313,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K13_ScoreAndSummary()
+    public void ScoreAndSummary()
     {
         OnePlayer();
         Find<ScoreManager>("Score").RaiseScore(10);
@@ -335,7 +335,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K14_PassersBy()
+    public void PassersBy()
     {
         Kitchen();
         Runner.Run("1");
@@ -367,7 +367,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K15_IngredientSpawner()
+    public void IngredientSpawner()
     {
         Kitchen();
         Runner.Run("1");
@@ -397,7 +397,7 @@ public class KitchenTests
     }
 
     [Fact]
-    public void K16_DetectorDebug()
+    public void DetectorDebug()
     {
         Kitchen();
         UnityEngine.Object.Instantiate(I["Bun"].prefab, new Vector3(Window, 1, 0), Quaternion.identity);

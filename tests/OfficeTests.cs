@@ -52,7 +52,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O1_ARound()
+    public void ARound()
     {
         Open();
         Assert.Equal("60", Countdown);
@@ -86,7 +86,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O2_SlackKey()
+    public void SlackKey()
     {
         Open();
         AudioSource sound = Get<AudioSource>("InputManager");
@@ -101,7 +101,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O3_Boss()
+    public void Boss()
     {
         Open();
         StepUntil(() => BossTurning);
@@ -115,7 +115,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O4_Employee()
+    public void Employee()
     {
         Open();
         Transform employee = Runner.FindAny("Employee").transform;
@@ -138,7 +138,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O5_NameEntry()
+    public void NameEntry()
     {
         Open();
         Runner.Run("1 type=NameField:Bob");
@@ -149,7 +149,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O6_StartCloseButton()
+    public void StartCloseButton()
     {
         Open();
         int raised = 0;
@@ -166,7 +166,7 @@ public class OfficeTests
     }
 
     [Fact]
-    public void O7_Utilities()
+    public void Utilities()
     {
         Open();
         // SetActive on Awake, without delay
