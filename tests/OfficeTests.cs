@@ -220,16 +220,21 @@ public class OfficeTests
         SlackSafely(() => OfficeScenes.Won.Value);
         Assert.Equal(2, wins);
 
-        // Caught: starting to slack while the boss looks; letting go then does not hide it.
+        // Caught: starting to slack while the boss looks; letting go then does not hide it. The
+        // happiness tween is null by then, and nothing fails on it.
         Open();
         StepUntil(() => OfficeScenes.BossTurned.Value);
-        EngineHost.Hold("space");
-        EngineHost.Step();
-        Assert.StartsWith(CaughtText, Message);
-        Assert.True(Get<Animator>("Boss").GetBool("发现摸鱼"));
-        Assert.Equal(OfficeScenes.BossAnger, Get<SoundManager>("SoundManager").LastPlayed.Single());
-        EngineHost.Hold();
-        EngineHost.Step();
+        string log = Printed.By(() =>
+        {
+            EngineHost.Hold("space");
+            EngineHost.Step();
+            Assert.StartsWith(CaughtText, Message);
+            Assert.True(Get<Animator>("Boss").GetBool("发现摸鱼"));
+            Assert.Equal(OfficeScenes.BossAnger, Get<SoundManager>("SoundManager").LastPlayed.Single());
+            EngineHost.Hold();
+            EngineHost.Step();
+        });
+        Assert.DoesNotContain("Error", log);
         Assert.True(OfficeScenes.Slacking.Value);
         Assert.False(Get<AudioSource>("InputManager").isPlaying);
 

@@ -18,7 +18,7 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        static readonly List<Tween> running = new List<Tween>();
+        internal static readonly List<Tween> running = new List<Tween>();
         internal float duration, elapsed;
         internal int loops = 1, loop;
         internal Ease ease = Ease.OutQuad;
@@ -91,11 +91,6 @@ namespace DG.Tweening
 
         internal virtual void NewLoop()
         {
-        }
-
-        public void Kill()
-        {
-            running.Remove(this);
         }
 
         public void Restart()
@@ -227,17 +222,35 @@ namespace DG.Tweening
             t.loops = loops;
             return t;
         }
+    }
 
+    // As in DOTween, these do nothing on a null tween.
+    public static class TweenExtensions
+    {
         public static T Play<T>(this T t) where T : Tween
         {
-            t.playing = true;
+            if (t != null)
+            {
+                t.playing = true;
+            }
             return t;
         }
 
         public static T Pause<T>(this T t) where T : Tween
         {
-            t.playing = false;
+            if (t != null)
+            {
+                t.playing = false;
+            }
             return t;
+        }
+
+        public static void Kill(this Tween t)
+        {
+            if (t != null)
+            {
+                Tween.running.Remove(t);
+            }
         }
     }
 }
